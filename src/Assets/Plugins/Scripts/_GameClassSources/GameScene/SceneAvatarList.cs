@@ -1,0 +1,117 @@
+using UnityEngine;
+
+//-----------------------------------------------------------
+// アバター一覧
+//-----------------------------------------------------------
+public class CSceneAvatarList: CSceneBase
+{
+	enum eSCENE_UPDATE_STATE
+	{
+		FADE_WAIT,
+		URL_COMMAND_ACTION,
+
+	}
+	private string m_Url = null;
+	
+	[SerializeField]
+	private string m_PageName = null;
+
+	private int m_fade_wait_count = 0;
+	private eSCENE_UPDATE_STATE  m_UpdateState = eSCENE_UPDATE_STATE.FADE_WAIT;
+	public CSceneAvatarList() {}
+	
+	//-----------------------------------
+	//初期化
+	protected override void _Start()
+	{
+		InitWebView();
+		m_UpdateState = eSCENE_UPDATE_STATE.FADE_WAIT;
+	}
+	
+	//-----------------------------------
+	//更新
+	protected override void _Update()
+	{
+		switch( m_UpdateState )
+		{
+		case eSCENE_UPDATE_STATE.FADE_WAIT:
+				FadeWait();
+			break;
+			
+		case eSCENE_UPDATE_STATE.URL_COMMAND_ACTION:
+				CommandAction();
+			break;
+		}
+         
+	}
+	
+	private void InitWebView()
+	{
+		string url = m_csmanager.SceneURL;
+		if (url == string.Empty || url == null)
+		{
+			m_Url = CWebViewMakeURL.Instance.MakeURL( m_PageName , null);
+
+			string scene_name =  m_csmanager.GetSceneName();
+			CWebView.Instance.CreateByType( m_Url ,
+											CCommonManager.Instance.GetHeaderType( scene_name ) ,
+											CCommonManager.Instance.GetFooterType( scene_name ) ,
+											true);
+		}
+		else
+		{
+			
+			if( url.StartsWith("http") == false )
+			{
+				url = CWebApiUrl.url_web + url.Remove(0,1);
+			}
+			m_Url = CWebViewMakeURL.Instance.AddCommonKey(url);
+
+
+			
+			string scene_name = m_csmanager.GetSceneName();
+			CCommonManager.Instance.UpdateView(scene_name);//オーバーレイを戻す
+			CCommonManager.Instance.SetCurrentScene( scene_name );
+
+			string title = m_csmanager.SceneTitle;
+			CCommonManager.Instance.SetHeaderString(null,title);
+
+			string header = m_csmanager.SceneHeader;
+			string tab  = m_csmanager.SceneTab;
+			
+			CCommonManager.Instance.SetData(scene_name,header,title ,tab);
+			CCommonManager.Instance.SetCurrentScene( scene_name );
+
+			CCommonManager.eCOMMON_HEADER_TYPE ht = CCommonManager.Instance.GetHeaderType();
+			CCommonManager.eCOMMON_FOOTER_TYPE ft = CCommonManager.Instance.GetFooterType();
+
+			CWebView.Instance.CreateByType( m_Url ,
+			                         ht ,ft,
+			                         		true);
+		}
+	}
+	
+	private void FadeWait()
+	{
+		if( CWebView.Instance.CheckOnLoad() == false )
+		{
+			return;
+		}
+		
+		float time = (float)m_fade_wait_count /(float)CGlobalConfig.FrameRate;
+		if( CGlobalConfig.WebViewSceneFadeWaitTime < time )
+		{
+			m_UpdateState = eSCENE_UPDATE_STATE.URL_COMMAND_ACTION;
+			m_FadeAnimeObj.StartFadeInAnime(CGlobalConfig.FadeTime,
+											m_csmanager.FadeHeaderType,
+											m_csmanager.FadeFooterType
+											);
+		}
+		else
+		{
+			m_fade_wait_count ++;
+		}
+	
+	}
+
+}

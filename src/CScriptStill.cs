@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class CScriptStill : CScriptImage {
+	
+	public override string GetCommand(){
+		string command =
+			            "STILL(" 		
+						+ "name=" 		+ gameObject.name		+ "," 
+						+ "filename=" 	+ filename 				+ "," 
+						+ "posX=" 		+ (int)m_startPos.x 	+ "," 
+						+ "posY=" 		+ (int)m_startPos.y 	+ "," 
+						+ "endX=" 		+ (int)m_endPos.x 		+ "," 
+						+ "endY=" 		+ (int)m_endPos.y 		+ "," 
+						+ "scale=" 		+ m_scale 				+ "," 
+						+ "endScale=" 	+ m_endScale 			+ "," 
+						+ "alpha=" 		+ m_alpha 				+ "," 
+						+ "endAlpha=" 	+ m_endAlpha 			+ "," 
+						+ "time=0" 				 
+						+ ")" 
+						;
+		return( command );
+	}
+}

@@ -1,0 +1,102 @@
+using UnityEngine;
+using System.Collections;
+
+
+/// <summary>
+/// シーン制御
+/// 
+/// </summary>
+public class CSceneQuestDetail : CSceneBase {
+
+	private string	m_Url		= null;
+
+	[SerializeField]
+	private string	m_PageName	= null;
+
+
+
+	private int		m_fade_wait_count;
+
+	/// <summary>
+	/// シーンの更新ステート
+	/// </summary>
+	private enum eSCENETUTORIAL_UPDATE_STATE{
+		FADE_WAIT,
+		URL_COMMAND_ACTION,
+	}
+
+	private eSCENETUTORIAL_UPDATE_STATE m_UpdateState;
+
+	/// <summary>
+	/// 開始処理
+	/// </summary>
+	protected override void _Start() {
+		InitWebView();
+
+		m_UpdateState = eSCENETUTORIAL_UPDATE_STATE.FADE_WAIT;
+	}
+
+	/// <summary>
+	/// 更新処理
+	/// </summary>
+	protected override void _Update(){
+		switch( m_UpdateState ) {
+			case eSCENETUTORIAL_UPDATE_STATE.FADE_WAIT:
+				FadeWait();
+				break;
+			case eSCENETUTORIAL_UPDATE_STATE.URL_COMMAND_ACTION:
+				CommandAction();
+
+				break;
+		}
+	}
+
+	/// <summary>
+	/// WEBView初期化
+	/// </summary>
+	private void InitWebView() {
+		var data = new Hashtable();
+		data.Add( "game_key",CGlobalConfig.GameKey);	
+		data.Add( "character_key",m_csmanager.getNextSceneData("KEY_KARE_ROOM_QUEST_DETAIL_CHARACTER_KEY"));
+		data.Add( "quest_key",m_csmanager.getNextSceneData("KEY_KARE_ROOM_QUEST_DETAIL_QUEST_KEY"));
+
+		m_Url = CWebViewMakeURL.Instance.MakeURL( m_PageName, data );
+
+		// 共通化対応 ヘッダ設定
+		var	scenename = m_csmanager.GetSceneName();
+
+		var path	= "character/"
+												+ CGlobalConfig.GameKey
+												+ "/"
+												+ (string)m_csmanager.getNextSceneData("KEY_KARE_ROOM_QUEST_DETAIL_CHARACTER_KEY")
+												+ "/";
+			
+		var hash		= CFileManager.LoadJson( (path+"header.json"), true );
+		var full_name	= (string)hash["full_name"];
+		var title		= m_csmanager.GetSceneName();
+
+		CCommonManager.Instance.UpdateView( title );
+		CCommonManager.Instance.SetCurrentScene( title );
+		CCommonManager.Instance.SetHeaderString( null, full_name );
+
+		CWebView.Instance.CreateByType( m_Url, CCommonManager.Instance.GetHeaderType(), CCommonManager.Instance.GetFooterType(),  true, data );
+	}
+
+	/// <summary>
+	/// フェード処理
+	/// </summary>
+	private void FadeWait() {
+		if( CWebView.Instance.CheckOnLoad() ) {
+			var wait_time = (float)m_fade_wait_count / CGlobalConfig.FrameRate;
+
+			if( CGlobalConfig.WebViewSceneFadeWaitTime < wait_time ) {
+				m_UpdateState = eSCENETUTORIAL_UPDATE_STATE.URL_COMMAND_ACTION;
+
+				m_FadeAnimeObj.StartFadeInAnime( CGlobalConfig.FadeTime, m_csmanager.FadeHeaderType, m_csmanager.FadeFooterType );
+			}
+			 else {
+				m_fade_wait_count += 1;
+			}
+		}
+	}
+}
