@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using LitJson;
-using CaptainUtility;
 
 public class CScriptResource : MonoBehaviour {
 	// Singlton

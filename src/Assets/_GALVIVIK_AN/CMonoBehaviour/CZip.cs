@@ -71,13 +71,13 @@ public class CZip : MonoBehaviour {
             byte[] assetBytes;
             MemoryStream memoryStream = new MemoryStream();
 
-            ICSharpCode.SharpZipLib.Checksums.Crc32 crc32 = new ICSharpCode.SharpZipLib.Checksums.Crc32();
+            ICSharpCode.SharpZipLib.Checksum.Crc32 crc32 = new ICSharpCode.SharpZipLib.Checksum.Crc32();
             byte[] buffer = new byte[2048];
             int bufferSize;
             while ((bufferSize = s.Read(buffer, 0, buffer.Length)) > 0)
             {
                 memoryStream.Write(buffer, 0, bufferSize);
-                crc32.Update(buffer, 0, bufferSize);
+                crc32.Update(new System.ArraySegment<byte>(buffer, 0, bufferSize));
             }
             memoryStream.Flush();
             assetBytes = memoryStream.ToArray();
