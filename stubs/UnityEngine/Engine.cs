@@ -263,7 +263,9 @@ namespace UnityEngine
 		/// Creates an object carrying the given components as a scene file would: serialized GameObject/Component fields
 		/// left null get a child object carrying that component, then Awake/OnEnable run (unless the caller suspends).
 		/// </summary>
-		public static GameObject Spawn(string name, Transform parent, params Type[] components)
+		public static GameObject Spawn(string name, Transform parent, params Type[] components) { return Spawn(name, parent, null, components); }
+		/// <summary>As Spawn; setup sets inspector values before Awake runs.</summary>
+		public static GameObject Spawn(string name, Transform parent, Action<GameObject> setup, params Type[] components)
 		{
 			s_suspend++;
 			List<GameObject> made = new List<GameObject>();
@@ -271,6 +273,7 @@ namespace UnityEngine
 			try
 			{
 				go = SpawnSuspended(name, parent, components, made, 0);
+				if (setup != null) setup(go);
 			}
 			finally { s_suspend--; }
 			if (s_suspend == 0 && !go.m_prefab)

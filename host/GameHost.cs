@@ -1,0 +1,136 @@
+// The start: does Unity's and the phone's part and no more. Sets up the engine stand-in (data folder, frame time,
+// screen), registers the scene and prefab tables, loads the first scene "Init" and runs frames, following an input
+// script. Every visible effect is a printed line; a frame that throws or an `until` that times out fails the run.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class GameHost
+{
+	/// <summary>The phone's data folder (CFileManager names it), used as persistentDataPath.</summary>
+	public const string DataFolder = "/data/data/com.chip.daisy/files";
+	public const int DefaultFrames = 600;
+
+	/// <summary>The game server's base URL, ending in '/'.</summary>
+	public static string ServerUrl = "http://127.0.0.1:1/";
+	public static int Frames { get { return Engine.FrameCount; } }
+
+	/// <summary>Sets up the engine stand-in for a new process. freshData clears the phone's data folder first.</summary>
+	public static void Setup(bool freshData)
+	{
+		Engine.Reset();
+		if (freshData && Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+		Directory.CreateDirectory(DataFolder);
+		Application.persistentDataPath = DataFolder;
+		Screen.width = 720;
+		Screen.height = 1280;
+		Time.FixedFrameTime = 1f / 30f;
+		Engine.ResourcesPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
+		Engine.SceneBuilder = Scenes.Build;
+		Engine.PrefabBuilder = Scenes.Prefab;
+		Engine.BeforeUpdate -= UICamera.ProcessInput;
+		Engine.BeforeUpdate += UICamera.ProcessInput;
+	}
+
+	/// <summary>Loads the first scene and runs the script (null: DefaultFrames frames). False when the run failed.</summary>
+	public static bool Run(IEnumerable<string> script)
+	{
+		Engine.Print("host", "start");
+		Application.LoadLevel("Init");
+		bool ok = script == null ? Step(DefaultFrames) : RunScript(script);
+		Engine.Print("host", (ok ? "done" : "failed") + " after " + Engine.FrameCount + " frames in scene " + Application.loadedLevelName);
+		return ok;
+	}
+
+	/// <summary>Runs n frames; false when one throws.</summary>
+	public static bool Step(int n)
+	{
+		for (int i = 0; i < n && !Engine.QuitRequested; i++)
+		{
+			int errors = Engine.Errors.Count;
+			Engine.Frame();
+			if (Engine.Errors.Count > errors) return Fail("frame " + Engine.FrameCount + " threw");
+		}
+		return true;
+	}
+
+	private static bool Fail(string why)
+	{
+		Engine.Print("host", "error: " + why);
+		return false;
+	}
+
+	public static bool RunScript(IEnumerable<string> lines)
+	{
+		foreach (string raw in lines)
+		{
+			string line = raw.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			if (Engine.QuitRequested) break;
+			int sp = line.IndexOf(' ');
+			string cmd = sp < 0 ? line : line.Substring(0, sp);
+			string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			string[] args = rest.Length == 0 ? new string[0] : rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			Engine.Print("host", "> " + line);
+			if (!Do(cmd, rest, args)) return false;
+		}
+		return true;
+	}
+
+	private static bool Do(string cmd, string rest, string[] args)
+	{
+		switch (cmd)
+		{
+			case "wait":
+				return Step(args.Length > 0 ? int.Parse(args[0]) : 1);
+			case "until":
+			{
+				int max = args.Length > 1 ? int.Parse(args[1]) : DefaultFrames;
+				for (int i = 0; i < max; i++)
+				{
+					if (Application.loadedLevelName == args[0] && !Application.isLoadingLevel) return true;
+					if (!Step(1)) return false;
+					if (Engine.QuitRequested) return Fail("quit before scene " + args[0]);
+				}
+				return Fail("scene " + args[0] + " not reached in " + max + " frames (now " + Application.loadedLevelName + ")");
+			}
+			case "tap":
+			{
+				float x = args.Length > 1 ? float.Parse(args[0], CultureInfo.InvariantCulture) : Screen.width / 2f;
+				float y = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : Screen.height / 2f;
+				Input.QueueTouch(x, y, TouchPhase.Began);
+				Input.QueueTouch(x, y, TouchPhase.Ended);
+				return Step(2);
+			}
+			case "press":
+			{
+				GameObject target = GameObject.Find(rest);
+				if (target == null) return Fail("no object " + rest + " to press");
+				UICamera.Press(target);
+				return Step(1);
+			}
+			case "page":
+				if (!WebViewObject.Page(rest)) return Fail("no web page is shown");
+				return Step(1);
+			case "link":
+				if (!WebViewObject.Link(rest)) return Fail("no web page is shown");
+				return Step(1);
+			case "popup":
+				if (!AndroidPopup.Press(int.Parse(args[0]))) return Fail("no popup is open");
+				return Step(1);
+			case "key":
+				Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true));
+				return Step(1);
+			case "type":
+				if (!TouchScreenKeyboard.Type(rest)) return Fail("no keyboard is open");
+				return Step(1);
+			case "quit":
+				Application.Quit();
+				return true;
+			default:
+				return Fail("unknown script command " + cmd);
+		}
+	}
+}
