@@ -53,8 +53,8 @@ public class UIScrollView : MonoBehaviour
 	public static BetterList<UIScrollView> list = new BetterList<UIScrollView>();
 
 	// Not filled by the engine's scene builder (an empty child would stand in for a bar the scene leaves out).
-	[NonSerialized] public UIProgressBar horizontalScrollBar;
-	[NonSerialized] public UIProgressBar verticalScrollBar;
+	public UIProgressBar horizontalScrollBar;
+	public UIProgressBar verticalScrollBar;
 
 	private void OnEnable() { list.Add(this); }
 	private void OnDisable() { list.Remove(this); }
@@ -75,7 +75,7 @@ public class UIButton : MonoBehaviour
 public class UIButtonMessage : MonoBehaviour
 {
 	// Not filled by the engine's scene builder: an empty target means this object, as in NGUI.
-	[NonSerialized] public GameObject target;
+	public GameObject target;
 	public string functionName;
 
 	/// <summary>On a click: target.SendMessage(functionName, this object).</summary>

@@ -75,7 +75,7 @@ public class UIAtlas : MonoBehaviour
 public class UISprite : UIBasicSprite
 {
 	// Not filled by the engine's scene builder (an empty child would stand in for the atlas the scene leaves out).
-	[NonSerialized] public UIAtlas atlas;
+	public UIAtlas atlas;
 	[SerializeField] private string m_spriteName;
 
 	public string spriteName { get { return m_spriteName; } set { m_spriteName = value; } }

@@ -302,7 +302,8 @@ namespace UnityEngine
 
 		private static void Wire(Component c, List<GameObject> made, int depth)
 		{
-			if (depth >= 3 || c is Transform || c.GetType().Namespace == "UnityEngine") return;
+			// Only the game's own components: a stand-in's fields are not what a scene file would fill.
+			if (depth >= 3 || c.GetType().Assembly == typeof(Engine).Assembly) return;
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
