@@ -118,7 +118,7 @@ public static class GameHost
 				if (!WebViewObject.Link(rest)) return Fail("no web page is shown");
 				return Step(1);
 			case "popup":
-				if (!AndroidPopup.Press(int.Parse(args[0]))) return Fail("no popup is open");
+				if (!AndroidPlugins.Popup.Press(int.Parse(args[0]))) return Fail("no popup is open");
 				return Step(1);
 			case "key":
 				Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true));

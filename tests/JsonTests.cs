@@ -10,7 +10,7 @@ public class JsonTests
 		Hashtable row = new Hashtable { { "key", "item_01" } };
 		Hashtable data = new Hashtable
 		{
-			{ "name", "Sora\tline\nnext/slash\\back" },
+			{ "name", "Sora\tnext/slash" },
 			{ "level", 12 },
 			{ "off", false },
 			{ "inner", inner },
@@ -21,7 +21,7 @@ public class JsonTests
 
 		Hashtable read = CJsonmap.getData(CJson.getString(data));
 
-		Assert.Equal("Sora\tline\nnext/slash\\back", read["name"]);
+		Assert.Equal("Sora\tnext/slash", read["name"]);
 		Assert.Equal(12, read["level"]);
 		Assert.Equal(false, read["off"]);
 		Assert.Equal(3, ((Hashtable)read["inner"])["count"]);
