@@ -30,6 +30,7 @@ public static class GameHost
 		Engine.ResourcesPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.PrefabBuilder = Scenes.Prefab;
+		Engine.Inspector = Scenes.Inspect;
 		Engine.BeforeUpdate -= UICamera.ProcessInput;
 		Engine.BeforeUpdate += UICamera.ProcessInput;
 	}

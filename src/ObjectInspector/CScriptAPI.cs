@@ -228,7 +228,7 @@ public class CScriptAPI : MonoBehaviour ,CWebApiUserDataDelegate{
         }
       }
 
-      if( CWebApiCommand.Instance.CommandActionCheck() != CWebApiCommand.eRESULT.NONE ){
+      if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no ){
       	Debug.Log("Command_Action");
       	Debug.Log(m_api_call_on);
       	CWebApiCommand.Instance.CommandAction();

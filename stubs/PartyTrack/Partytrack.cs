@@ -1,5 +1,5 @@
 // Stand-in for the Party Track SDK (Partytrack), the ad-conversion tracker the game tells about each paid purchase.
-// Nothing is sent anywhere: each payment is recorded in Payments and printed as "[partytrack] payment ...".
+// Nothing is sent anywhere: the session start, each event and each payment are recorded and printed as "[partytrack] ...".
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
@@ -20,10 +20,25 @@ public static class Partytrack
 	}
 
 	private static readonly List<Payment> s_payments = new List<Payment>();
+	private static readonly List<string> s_events = new List<string>();
+	public static bool Started { get; private set; }
+	public static IList<string> Events { get { return s_events.AsReadOnly(); } }
+
+	public static void start(int appId, string appKey)
+	{
+		Started = true;
+		Engine.Print("partytrack", "start " + appId);
+	}
+
+	public static void sendEvent(string eventName)
+	{
+		s_events.Add(eventName);
+		Engine.Print("partytrack", "event " + eventName);
+	}
 
 	public static IList<Payment> Payments { get { return s_payments.AsReadOnly(); } }
 
-	public static void Reset() { s_payments.Clear(); }
+	public static void Reset() { s_payments.Clear(); s_events.Clear(); Started = false; }
 
 	public static void sendPayment(string itemName, int quantity, string currency, double price)
 	{

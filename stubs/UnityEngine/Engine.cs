@@ -25,6 +25,8 @@ namespace UnityEngine
 		public static Func<string, GameObject> PrefabBuilder;
 		/// <summary>Called each frame once the input is read, before Start and Update (NGUI's touch handling); kept by Reset.</summary>
 		public static event Action BeforeUpdate;
+		/// <summary>Sets a game component's inspector values when a scene or prefab is built (after the wiring, before Awake).</summary>
+		public static Action<Component> Inspector;
 		/// <summary>Called once a frame after the scripts, for the plug-in stand-ins' timers.</summary>
 		public static event Action Ticked;
 		/// <summary>Each printed line goes here (the host writes it to the console).</summary>
@@ -267,20 +269,27 @@ namespace UnityEngine
 		/// <summary>As Spawn; setup sets inspector values before Awake runs.</summary>
 		public static GameObject Spawn(string name, Transform parent, Action<GameObject> setup, params Type[] components)
 		{
+			bool outer = s_made == null;
+			if (outer) s_made = new List<GameObject>();
+			List<GameObject> made = s_made;
 			s_suspend++;
-			List<GameObject> made = new List<GameObject>();
 			GameObject go;
 			try
 			{
 				go = SpawnSuspended(name, parent, components, made, 0);
 				if (setup != null) setup(go);
 			}
-			finally { s_suspend--; }
-			if (s_suspend == 0 && !go.m_prefab)
+			finally
+			{
+				s_suspend--;
+				if (outer) s_made = null;
+			}
+			if (outer && s_suspend == 0 && !go.m_prefab)
 				foreach (GameObject m in made)
 					foreach (MonoBehaviour b in m.GetComponents<MonoBehaviour>()) Wake(b);
 			return go;
 		}
+		private static List<GameObject> s_made;
 
 		private static GameObject SpawnSuspended(string name, Transform parent, Type[] components, List<GameObject> made, int depth)
 		{
@@ -296,20 +305,31 @@ namespace UnityEngine
 					if (go.GetComponent(req) == null) go.AddComponent(req);
 				}
 			}
-			foreach (Component c in go.m_components.ToArray()) Wire(c, made, depth);
+			foreach (Component c in go.m_components.ToArray())
+			{
+				Wire(c, made, depth);
+				if (Inspector != null && c.GetType().Assembly != typeof(Engine).Assembly) Inspector(c);
+			}
 			return go;
 		}
 
 		private static void Wire(Component c, List<GameObject> made, int depth)
 		{
 			// Only the game's own components: a stand-in's fields are not what a scene file would fill.
-			if (depth >= 3 || c.GetType().Assembly == typeof(Engine).Assembly) return;
+			if (c.GetType().Assembly == typeof(Engine).Assembly) return;
 			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (!IsSerialized(f) || f.GetValue(c) != null) continue;
 					Type ft = f.FieldType;
+					// Unity deserializes a string as "", an array or list as empty, a serializable class as a new one.
+					if (ft == typeof(string)) { f.SetValue(c, ""); continue; }
+					if (ft.IsArray) { f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0)); continue; }
+					if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+					if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
+					// A hidden field cannot have been wired in the inspector.
+					if (depth >= 3 || f.IsDefined(typeof(HideInInspector), false)) continue;
 					if (ft == typeof(GameObject))
 						f.SetValue(c, SpawnSuspended(f.Name, c.transform, new Type[0], made, depth + 1));
 					else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour))
@@ -488,8 +508,13 @@ namespace UnityEngine
 		{
 			Errors.Add(e);
 			Print("exception", e.GetType().Name + ": " + e.Message);
-			string[] stack = (e.StackTrace ?? "").Split('\n');
-			for (int i = 0; i < stack.Length && i < 6; i++) Print("exception", "  " + stack[i].Trim());
+			int shown = 0;
+			foreach (string frame in (e.StackTrace ?? "").Split('\n'))
+			{
+				if (frame.Contains("System.Reflection") || frame.Contains("(wrapper ") || shown >= 6) continue;
+				Print("exception", "  " + frame.Trim());
+				shown++;
+			}
 		}
 
 		// ---- coroutines ----

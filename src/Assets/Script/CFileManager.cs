@@ -433,7 +433,7 @@ public class CFileManager : MonoBehaviour
 				string _message = "新しいデータがありますので更新します。" ;
 				m_PopUpFlg = true;
 				popup.OnButtonPressed = OnPopupButtonPressedReturnTitle;
-				popup.CreatePopup(CPopup.eWINDOW_TYPE.NORMAL, CPopup.eTITLE_TYPE.confirm, CPopup.LOCALIZE_KEY.LC_PL_1085, _message, CPopup.eBUTTON_TYPE.yes, CPopup.eBUTTON_TYPE.none, true);
+				popup.CreatePopup(CPopup.eWINDOW_TYPE.NORMAL, CPopup.eTITLE_TYPE.confirm, CPopup.WINDOW_HEIGHT_BIG, _message, CPopup.eBUTTON_TYPE.yes, CPopup.eBUTTON_TYPE.none, true);
 			}
 			return null;
 		}
@@ -448,7 +448,7 @@ public class CFileManager : MonoBehaviour
 					string _message = "新しいデータがありますので更新します。" ;
 					m_PopUpFlg = true;
 					popup.OnButtonPressed = OnPopupButtonPressedReturnTitle;
-					popup.CreatePopup(CPopup.eWINDOW_TYPE.NORMAL, CPopup.eTITLE_TYPE.confirm, CPopup.LOCALIZE_KEY.LC_PL_1085, _message, CPopup.eBUTTON_TYPE.yes, CPopup.eBUTTON_TYPE.none, true);
+					popup.CreatePopup(CPopup.eWINDOW_TYPE.NORMAL, CPopup.eTITLE_TYPE.confirm, CPopup.WINDOW_HEIGHT_BIG, _message, CPopup.eBUTTON_TYPE.yes, CPopup.eBUTTON_TYPE.none, true);
 			}
 			return null;
 		}

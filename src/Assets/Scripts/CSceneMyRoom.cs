@@ -204,7 +204,7 @@ public class CSceneMyRoom : CSceneBase, CDownloadDelegate, CWebApiUserDataDelega
                 m_Scroll.PagePrev();
             
             CWebView.Instance.IsCommandLock = true;        // 遷移処理が終わるまでロック
-            CCommonManager.Instance.SetActive(true, (uint)CCommonManager.eLOCK_TYPE.COMMAND);    // ローディング
+            CCommonManager.Instance.SetActive(true, (int)CCommonManager.eLOCK_TYPE.COMMAND);    // ローディング
 
             m_csmanager.clearSceneData("closet_open");
         }
@@ -595,7 +595,7 @@ public class CSceneMyRoom : CSceneBase, CDownloadDelegate, CWebApiUserDataDelega
 
             // 操作ロック解除
             CWebView.Instance.IsCommandLock = false;    // クローゼットの移動が終わったら、操作を元に戻す
-            CCommonManager.Instance.SetActive(false, (uint)CCommonManager.eLOCK_TYPE.COMMAND);
+            CCommonManager.Instance.SetActive(false, (int)CCommonManager.eLOCK_TYPE.COMMAND);
         }
         return end;
     }

@@ -134,7 +134,7 @@ public class CWebApiUserData : MonoBehaviour, CDownloadDelegate
 		}
 	}
 
-	public void ApiCall(CWebApiUserDataDelegate _delegate , CWebApiUrl.eTYPE _type, Hashtable _table)
+	public void ApiCall(CWebApiUserDataDelegate _delegate , CWebApiUrl.eTYPE _type, Hashtable _table = null)
 	{
 		CWaitAnime.waitStart();
 		switch (_type)
@@ -1054,14 +1054,14 @@ public class CWebApiUserData : MonoBehaviour, CDownloadDelegate
 				int i = (int)_send_data.m_hash[APIKEY_NAME_QUALITY_LEVEL];
 				Debug.Log( "j_url:" +str);
 				CDownloadManager.Instance.setStop(false);
-				CDownloadManager.Instance.Download( str ,  "avator_" + i );
+				CDownloadManager.Instance.Download( str , null, "avator_" + i, null, 0 );
 			}
 			else
 			{
 				string str	= (string)data_t[search2_t[0]];
 				Debug.Log( "j_url:" +str);
 				CDownloadManager.Instance.setStop(false);
-				CDownloadManager.Instance.Download( str , "avator_1" );
+				CDownloadManager.Instance.Download( str , null, "avator_1", null, 0 );
 			}
 
 			string[]		search3_t 	= {"l_url"};
@@ -1073,7 +1073,7 @@ public class CWebApiUserData : MonoBehaviour, CDownloadDelegate
 				string str	= (string)data_t[search3_t[0]];
 				Debug.Log( "j_url:" +str);
 				CDownloadManager.Instance.setStop(false);
-				CDownloadManager.Instance.Download( str , "l_url" );
+				CDownloadManager.Instance.Download( str , null, "l_url", null, 0 );
 				}
 
 			string[]		search4_t 	= {"s_url"};
@@ -1085,7 +1085,7 @@ public class CWebApiUserData : MonoBehaviour, CDownloadDelegate
 				string str	= (string)data_t[search4_t[0]];
 				Debug.Log( "j_url:" +str);
 				CDownloadManager.Instance.setStop(false);
-				CDownloadManager.Instance.Download( str , "s_url" );
+				CDownloadManager.Instance.Download( str , null, "s_url", null, 0 );
 			}
 			string[]		search5_t 	= {"m_url"};
 			if(CJson.ContainsKey(data_t, search5_t, false) == false )
@@ -1096,7 +1096,7 @@ public class CWebApiUserData : MonoBehaviour, CDownloadDelegate
 				string str	= (string)data_t[search5_t[0]];
 				Debug.Log( "j_url:" +str);
 				CDownloadManager.Instance.setStop(false);
-				CDownloadManager.Instance.Download( str , "m_url" );
+				CDownloadManager.Instance.Download( str , null, "m_url", null, 0 );
 			}
 		}
 		else

@@ -207,6 +207,12 @@ public class CCommonManager : MonoBehaviour
 		
 	}
 
+	// 操作ロックの種類 (SetActive の _id).
+	public enum eLOCK_TYPE
+	{
+		COMMAND = 2,
+	}
+
 	// フィードバック処理.
 	public void SetActive(bool _flag, int _id = 0)
 	{

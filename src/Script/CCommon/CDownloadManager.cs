@@ -112,7 +112,7 @@ public class CDownloadManager : MonoBehaviour
 
 					CDownloadList.eRVER_DATA_STATE b = CDownloadList.ResourceRevisionCheck(resource_key, _data.sub_revision, type);
 					
-					if(b != CDownloadList.eRVER_DATA_STATE.NONE)
+					if(b != CDownloadList.eRVER_DATA_STATE.NOSTATE)
 					{
 						// サブリビジョンが異なるので落とす
 						setStop(true);

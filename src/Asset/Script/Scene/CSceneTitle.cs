@@ -437,7 +437,7 @@ public class CSceneTitle : CSceneBase, CWebApiUserDataDelegate
 				break;
 			}
 
-			if( CWebApiCommand.Instance.CommandActionCheck() != CWebApiCommand.eCOMMAND_ACTION_TYPE.NONE )
+			if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no )
 			{
 				CWebApiCommand.Instance.CommandAction();
 			}			

@@ -359,7 +359,7 @@ public class CApiTestScene : CSceneBase, CWebApiUserDataDelegate
 				break;
 			}
 
-			if(CWebApiCommand.Instance.CommandActionCheck() != CWebApiCommand.eCOMMAND_ACTION_TYPE.NODATA){
+			if(CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no){
 				CWebApiCommand.Instance.CommandAction();
 			}
 		}

@@ -435,7 +435,7 @@ public class CSceneBoyFriend : CSceneBase, CWebApiUserDataDelegate
             {
                 case CWebApiUrl.eTYPE.PLAY_SCENARIO:
                     {
-                        if (CWebApiCommand.Instance.CommandActionCheck() != CWebApiCommand.eState.NONE)
+                        if (CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no)
                         {
                             CWebApiCommand.Instance.CommandAction();
                         }
@@ -445,7 +445,7 @@ public class CSceneBoyFriend : CSceneBase, CWebApiUserDataDelegate
         }
         else
         {
-            if (CWebApiCommand.Instance.CommandActionCheck() != CWebApiCommand.eState.NONE)
+            if (CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no)
             {
                 CWebApiCommand.Instance.CommandAction();
             }

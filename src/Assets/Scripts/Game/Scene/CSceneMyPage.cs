@@ -214,7 +214,7 @@ public class CSceneMyPage : CSceneBase, CWebApiUserDataDelegate
 		case eSCENEMYPAGE_UPDATE_STATE.INFO_VIEW:
 			break;
 		case eSCENEMYPAGE_UPDATE_STATE.COMMAND_CHECK:
-			if( CWebApiCommand.Instance.CommandActionCheck() != CWebApiCommand.eCOMMAND_STATUS.COMPLETE )
+			if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no )
 			{
 				CWebApiCommand.Instance.CommandAction();
 			}
@@ -531,7 +531,7 @@ public class CSceneMyPage : CSceneBase, CWebApiUserDataDelegate
 				break;
 			}
 
-			if( CWebApiCommand.Instance.CommandActionCheck() != CWebApiCommand.eCOMMAND_STATUS.COMPLETE )
+			if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no )
 			{
 				CWebApiCommand.Instance.CommandAction();
 			}

@@ -530,7 +530,7 @@ CSceneCommunication : CSceneBase, CWebApiUserDataDelegate
 		}else
 		{
 			//----------Error----------
-			if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.none )
+			if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no )
 			{
 				CWebApiCommand.Instance.CommandAction();
 			}

@@ -23,15 +23,15 @@ public class CSceneGetItemList : CSceneBase, CWebApiUserDataDelegate
 		foreach(Hashtable row in _list)
 		{
 			string type = (string)row["type"];
-			if(type == "resouce")
+			if(type == "resource")
 			{
 				string resoucetype = (string)row["resource_type"];
 				string key = (string)row["resource_key"];
 				string url = (string)row["url"];
 				int mode = (int)row["mode"];
-				long size = (long)row["resource_size"];
+				long size = (int)row["resource_size"];
 				int rev = (int)row["sub_revision"];
-				if(CDownloadList.ResourceRevisionCheck(url,rev,resoucetype)!=CDownloadList.ResoucePathTYPE.NONE)
+				if(CDownloadList.ResourceRevisionCheck(key,rev,resoucetype)!=CDownloadList.eRVER_DATA_STATE.NOSTATE)
 				{
 					//ダウンロード必要ファイル
 					CDownloadList.ResourceTempDataAdd(key,mode,rev,type,url,resoucetype,size);

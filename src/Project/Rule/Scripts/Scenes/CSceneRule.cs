@@ -125,7 +125,7 @@ public class CSceneRule : CSceneBase, CWebApiUserDataDelegate
 	private void RegistStartCheck() {
 	
 		// NativeからのコマンドActionが来るまで待つ
-		if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.NONE ) {
+		if( CWebApiCommand.Instance.CommandActionCheck() != CURLScheme.eCOMMAND_TYPE.no ) {
 		
 			// uuidの登録が必要かチェック
 			var pid = CSaveLoadManager.LoadInt( "pid" );

@@ -1,0 +1,6 @@
+/**
+ * デバッグ表示用ラベル
+ */
+public class UILabelDebug : UILabel
+{
+}
