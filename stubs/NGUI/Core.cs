@@ -48,7 +48,7 @@ public class BetterList<T>
 	}
 }
 
-/// <summary>A method of a behaviour, called by name; parameters[i].obj is passed as argument i.</summary>
+/// <summary>A method of a behaviour, called by name; parameters[i].value (obj, or a field of obj) is passed as argument i.</summary>
 [Serializable]
 public class EventDelegate
 {
@@ -56,8 +56,21 @@ public class EventDelegate
 	public class Parameter
 	{
 		public UnityEngine.Object obj;
+		/// <summary>When set, the argument is this field of obj (as the inspector picks a component's field).</summary>
+		public string field;
 		public Parameter() { }
 		public Parameter(UnityEngine.Object obj) { this.obj = obj; }
+		public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+
+		public object value
+		{
+			get
+			{
+				if (obj == null || string.IsNullOrEmpty(this.field)) return obj;
+				FieldInfo f = obj.GetType().GetField(this.field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				return f != null ? f.GetValue(obj) : null;
+			}
+		}
 	}
 
 	public MonoBehaviour target;
@@ -97,7 +110,7 @@ public class EventDelegate
 			args = new object[info.Length];
 			for (int i = 0; i < info.Length; i++)
 			{
-				object v = parameters != null && i < parameters.Length && parameters[i] != null ? parameters[i].obj : null;
+				object v = parameters != null && i < parameters.Length && parameters[i] != null ? parameters[i].value : null;
 				if (v is UnityEngine.Object && (UnityEngine.Object)v == null) v = null;
 				if (v == null && info[i].ParameterType.IsValueType) v = Activator.CreateInstance(info[i].ParameterType);
 				args[i] = v;
