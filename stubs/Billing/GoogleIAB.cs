@@ -1,8 +1,9 @@
 // Stand-in for Prime31's Google In-App Billing plug-in (GoogleIAB, GooglePurchase): the Play store's billing service.
 // It answers unpaid: a purchase fails unless a test has set TestPaysNextPurchase, and only a paid purchase makes an
-// owned item. It keeps the owned purchases (what queryInventory reports, until consumed) and, for each kind of call,
-// the result the store would send back (Last*Result), which the game's GoogleIABEventListener reads; no event is
-// raised here. Each call prints "[billing] <call> <arg>".
+// owned item. It keeps the owned purchases (what queryInventory reports, until consumed). As the store works
+// asynchronously, the answer to each call reaches the game through the event Answered at the end of the frame in which
+// the call was made (Engine.Ticked); the game's GoogleIABEventListener subscribes to it. Each call prints
+// "[billing] <call> <arg>", with the outcome where there is one.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -35,6 +36,9 @@ public sealed class GoogleIABResult
 	public string Argument;
 	public bool Success;
 	public string Error;
+	/// <summary>The billing response code: 0 when it succeeded (-1005 the user cancelled, 3 billing unavailable,
+	/// 4 item unavailable, 7 item already owned, 8 item not owned).</summary>
+	public int Response;
 	/// <summary>The purchase made or consumed.</summary>
 	public GooglePurchase Purchase;
 	/// <summary>The owned purchases a query reports.</summary>
@@ -62,12 +66,10 @@ public static class GoogleIAB
 	public static bool LoggingEnabled { get; private set; }
 	/// <summary>Purchases paid and not yet consumed.</summary>
 	public static IList<GooglePurchase> Owned { get { return s_owned.AsReadOnly(); } }
-	public static string[] LastQueriedSkus { get; private set; }
 
-	public static GoogleIABResult LastInitResult { get; private set; }
-	public static GoogleIABResult LastQueryResult { get; private set; }
-	public static GoogleIABResult LastPurchaseResult { get; private set; }
-	public static GoogleIABResult LastConsumeResult { get; private set; }
+	/// <summary>The answer to each call, sent at the end of the frame in which the call was made.</summary>
+	public static event Action<GoogleIABResult> Answered;
+	private static readonly List<GoogleIABResult> s_answers = new List<GoogleIABResult>();
 
 	/// <summary>Forgets everything: a fresh store account (for tests).</summary>
 	public static void Reset()
@@ -81,15 +83,15 @@ public static class GoogleIAB
 		Bound = false;
 		AutoVerifySignatures = false;
 		LoggingEnabled = false;
-		LastQueriedSkus = null;
-		LastInitResult = LastQueryResult = LastPurchaseResult = LastConsumeResult = null;
+		s_answers.Clear();
 	}
 
 	public static void init(string publicKey)
 	{
 		PublicKey = publicKey;
 		Bound = BillingSupported;
-		LastInitResult = Result("init", publicKey, BillingSupported ? null : "Billing service unavailable on device.");
+		s_answers.Clear();		// a new connection: answers still due to the last one are lost
+		Answer(Result("init", publicKey, BillingSupported ? 0 : 3, "Billing service unavailable on device."));
 		Engine.Print("billing", "init " + (string.IsNullOrEmpty(publicKey) ? "(no key)" : publicKey) + (Bound ? "" : " -> not supported"));
 	}
 
@@ -110,45 +112,42 @@ public static class GoogleIAB
 	public static void queryInventory(string[] skus)
 	{
 		string arg = skus == null ? "" : string.Join(",", skus);
-		LastQueriedSkus = skus == null ? null : (string[])skus.Clone();
-		GoogleIABResult r = Result("queryInventory", arg, Bound ? null : "Billing service not bound.");
+		GoogleIABResult r = Result("queryInventory", arg, Bound ? 0 : 3, "Billing service not bound.");
 		if (r.Success)
 			foreach (GooglePurchase p in s_owned)
 				if (skus == null || Array.IndexOf(skus, p.productId) >= 0) r.Purchases.Add(p);
-		LastQueryResult = r;
+		Answer(r);
 		Engine.Print("billing", "queryInventory " + arg + (r.Success ? " -> " + r.Purchases.Count + " owned" : " -> failed"));
 	}
 
 	public static void purchaseProduct(string sku)
 	{
-		string error = null;
-		if (!Bound) error = "Billing service not bound.";
-		else if (string.IsNullOrEmpty(sku)) error = "Item unavailable.";
-		else if (FindOwned(sku) != null) error = "Item Already Owned.";
-		else if (!TestPaysNextPurchase) error = "User canceled.";
-		GoogleIABResult r = Result("purchaseProduct", sku, error);
+		GoogleIABResult r;
+		if (!Bound) r = Result("purchaseProduct", sku, 3, "Billing service not bound.");
+		else if (string.IsNullOrEmpty(sku)) r = Result("purchaseProduct", sku, 4, "Item unavailable.");
+		else if (FindOwned(sku) != null) r = Result("purchaseProduct", sku, 7, "Item Already Owned.");
+		else r = Result("purchaseProduct", sku, TestPaysNextPurchase ? 0 : -1005, "User canceled.");
 		if (r.Success)
 		{
 			TestPaysNextPurchase = false;
 			r.Purchase = MakePurchase(sku);
 			s_owned.Add(r.Purchase);
 		}
-		LastPurchaseResult = r;
-		Engine.Print("billing", "purchaseProduct " + sku + (r.Success ? " -> paid " + r.Purchase.orderId : " -> unpaid (" + error + ")"));
+		Answer(r);
+		Engine.Print("billing", "purchaseProduct " + sku + (r.Success ? " -> paid " + r.Purchase.orderId : " -> unpaid (" + r.Error + ")"));
 	}
 
 	public static void consumeProduct(string sku)
 	{
 		GooglePurchase owned = FindOwned(sku);
-		string error = !Bound ? "Billing service not bound." : owned == null ? "Item not owned." : null;
-		GoogleIABResult r = Result("consumeProduct", sku, error);
+		GoogleIABResult r = !Bound ? Result("consumeProduct", sku, 3, "Billing service not bound.") : Result("consumeProduct", sku, owned == null ? 8 : 0, "Item not owned.");
 		if (r.Success)
 		{
 			s_owned.Remove(owned);
 			r.Purchase = owned;
 		}
-		LastConsumeResult = r;
-		Engine.Print("billing", "consumeProduct " + sku + (r.Success ? " -> consumed" : " -> failed (" + error + ")"));
+		Answer(r);
+		Engine.Print("billing", "consumeProduct " + sku + (r.Success ? " -> consumed" : " -> failed (" + r.Error + ")"));
 	}
 
 	public static void unbindService()
@@ -157,9 +156,26 @@ public static class GoogleIAB
 		Engine.Print("billing", "unbindService");
 	}
 
-	private static GoogleIABResult Result(string call, string arg, string error)
+	// The error text is kept only when the response is not 0.
+	private static GoogleIABResult Result(string call, string arg, int response, string error)
 	{
-		return new GoogleIABResult { Call = call, Argument = arg, Success = error == null, Error = error };
+		return new GoogleIABResult { Call = call, Argument = arg, Response = response, Success = response == 0, Error = response == 0 ? null : error };
+	}
+
+	private static void Answer(GoogleIABResult r)
+	{
+		s_answers.Add(r);
+		Engine.Ticked -= Deliver;		// Engine.Reset forgets the handler: add it once again
+		Engine.Ticked += Deliver;
+	}
+
+	private static void Deliver()
+	{
+		Engine.Ticked -= Deliver;
+		GoogleIABResult[] answers = s_answers.ToArray();
+		s_answers.Clear();
+		if (Answered != null)
+			foreach (GoogleIABResult r in answers) Answered(r);
 	}
 
 	private static GooglePurchase FindOwned(string sku)

@@ -214,6 +214,8 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (m_parent == p) return;
+			for (Transform t = p; t != null; t = t.m_parent)
+				if (t == this) { Debug.LogError("A transform cannot be the parent of itself or of its parent: " + gameObject.name); return; }
 			bool before = gameObject.activeInHierarchy;
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = p;
