@@ -215,7 +215,8 @@ namespace UnityEngine
 		{
 			if (m_parent == p) return;
 			// Unity refuses a parent that would make a loop (itself or one of its children).
-			for (Transform t = p; t != null; t = t.m_parent) if (t == this) return;
+			for (Transform t = p; t != null; t = t.m_parent)
+				if (t == this) { Debug.LogError("A transform cannot be the parent of itself or of its parent: " + gameObject.name); return; }
 			bool before = gameObject.activeInHierarchy;
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = p;
