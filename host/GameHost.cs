@@ -15,6 +15,9 @@ public static class GameHost
 
 	/// <summary>The game server's base URL, ending in '/'.</summary>
 	public static string ServerUrl = "http://127.0.0.1:1/";
+	/// <summary>The game-server stand-in, started once a process; it keeps its players in a file beside the phone's data.</summary>
+	public static GameServer Server;
+	public const string ServerStateFile = "/data/gameserver/players.dat";
 	public static int Frames { get { return Engine.FrameCount; } }
 
 	/// <summary>Sets up the engine stand-in for a new process. freshData clears the phone's data folder first.</summary>
@@ -33,6 +36,12 @@ public static class GameHost
 		Engine.Inspector = Scenes.Inspect;
 		Engine.BeforeUpdate -= UICamera.ProcessInput;
 		Engine.BeforeUpdate += UICamera.ProcessInput;
+		if (Server == null)
+		{
+			Server = GameServer.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GameServerData"), ServerStateFile);
+			ServerUrl = Server.Url;
+		}
+		Engine.Print("host", "server " + ServerUrl);
 	}
 
 	/// <summary>Loads the first scene and runs the script (null: DefaultFrames frames). False when the run failed.</summary>

@@ -214,6 +214,8 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (m_parent == p) return;
+			// Unity refuses a parent that is the transform itself or one of its children.
+			for (Transform t = p; t != null; t = t.m_parent) if (t == this) return;
 			bool before = gameObject.activeInHierarchy;
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = p;
