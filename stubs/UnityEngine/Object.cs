@@ -1,5 +1,5 @@
 // Stand-in for Unity's object model (UnityEngine): Object, GameObject, Component, Transform, Behaviour, MonoBehaviour.
-// Destroyed objects compare equal to null; Destroy takes effect at the end of the frame; messages are sent by name
+// Destroyed objects (and components made with new) compare equal to null; Destroy takes effect at the end of the frame; messages are sent by name
 // through the Engine (Engine.cs), which also runs coroutines.
 using System;
 using System.Collections;
@@ -17,7 +17,8 @@ namespace UnityEngine
 		public virtual string name { get { return m_name; } set { m_name = value; } }
 		public int GetInstanceID() { return m_instanceId; }
 
-		private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed; }
+		// A component made with new (not AddComponent) has no object behind it: Unity compares it equal to null.
+		private static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_destroyed || (o is Component && ((Component)o).m_gameObject == null); }
 		public static bool operator ==(Object a, Object b)
 		{
 			bool an = IsNull(a), bn = IsNull(b);
