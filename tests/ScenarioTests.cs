@@ -82,4 +82,85 @@ public class ScenarioTests
 		CFileManager.Save(Header, "{\"sub_revision\":3}");
 		Assert.False(CAdventureSaveLoadManager.IsRevisionCheck(Header, "chr01"));
 	}
+
+	private const string Script = "【マキ】:maki\nおかえり、ただいま。\n\nふたつめ\n\n*:END\n";
+
+	// The manager scenes that a scene's CSceneBase would load, scene data as PlayADV leaves it, then "Adventure".
+	private static void StartAdventure(bool fresh)
+	{
+		GameHost.Setup(fresh);
+		Scenes.Build("GlobalConfig");
+		CFileManager.Save("scenario/daisy/sc01/script.txt", Script);
+		CFileManager.Save(Header, "{\"sub_revision\":4}");
+		foreach (string m in new[] { "SceneManager", "SoundManager", "MovieManager", "CommonMenu", "FadeAnime" }) Application.LoadLevelAdditive(m);
+		Frames(1);
+		CSceneManager manager = GameObject.Find("SceneManagerObject").GetComponent<CSceneManager>();
+		manager.SetFadeAnime(GameObject.Find("FadeObject").GetComponent<CFadeAnime>());
+		manager.setSceneData("GAME_KEY", "daisy");
+		manager.setSceneData("CHARACTER_KEY", "chr01");
+		manager.setSceneData("SCENARIO_KEY", "sc01");
+		manager.setSceneData("TARGET_KEY", "story.chr01.1");
+		Application.LoadLevel("Adventure");
+	}
+
+	// Frames and input as the host gives them; a placeholder of another part that throws in a frame does not stop the story.
+	private static void Frames(int n)
+	{
+		for (int i = 0; i < n; i++) Engine.Frame();
+	}
+
+	private static void Tap()
+	{
+		Input.QueueTouch(Screen.width / 2f, Screen.height / 2f, TouchPhase.Began);
+		Input.QueueTouch(Screen.width / 2f, Screen.height / 2f, TouchPhase.Ended);
+		Frames(2);
+	}
+
+	[Fact]
+	public void AdventureTypesSkipsAdvancesAndStopsKeepingAResumePoint()
+	{
+		StartAdventure(true);
+		Frames(8);
+		UILabel text = GameObject.Find("Text").GetComponent<UILabel>();
+		string typed = text.text;
+		Assert.True(typed.Length > 0 && "おかえり、ただいま。".StartsWith(typed) && typed != "おかえり、ただいま。", typed);
+		Frames(2);
+		Assert.True(text.text.Length > typed.Length);
+		// a tap completes the typing (CMessageWindow.Skip), the next one advances to the second message
+		Tap();
+		Assert.Equal("おかえり、ただいま。\n\n\n", text.text);
+		Assert.Equal(2, CAdventureSaveLoadManager.load("BACKUP", false)["INDEX"]);
+		Tap();
+		Frames(30);
+		Assert.Equal("ふたつめ\n\n\n", text.text);
+
+		// Stop (main story): the character's slot keeps the place, with the header's sub-revision; back to the last scene
+		UICamera.Press(GameObject.Find("Stop"));
+		AndroidPlugins.Popup.Press(0);
+		for (int i = 0; i < 120 && Application.loadedLevelName != "MyPage"; i++) Engine.Frame();
+		Assert.Equal("MyPage", Application.loadedLevelName);
+		Assert.Null(CAdventureSaveLoadManager.load("BACKUP", false));
+		Assert.Equal(4, CAdventureSaveLoadManager.load("chr01", false)["INDEX"]);
+		Assert.True(CAdventureSaveLoadManager.IsRevisionCheck(Header, "chr01"));
+
+		// played again, the story resumes at the second message
+		StartAdventure(false);
+		Frames(12);
+		Assert.StartsWith("ふ", GameObject.Find("Text").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void ResumeAtBootPlaysTheInterruptedStory()
+	{
+		// a story left at its second message (the BACKUP slot, written at each message)
+		Setup();
+		CFileManager.Save("scenario/daisy/sc01/script.txt", Script);
+		CAdventureSaveLoadManager.stSaveDataFormat data = Story(4);
+		data.command_text = "ふたつめ";
+		CAdventureSaveLoadManager.save(ref data, null);
+
+		HostRun run = HostRun.Start("until ResumeConfirm\nwait 5\npopup 0\nuntil Adventure\nwait 40", false);
+		Assert.True(run.Has("[popup] storylord / 前回の続きから再開しますか？"), run.ToString());
+		Assert.True(run.Index("[label] Text \"ふたつめ") > run.Index("[scene] Adventure"), run.ToString());
+	}
 }
