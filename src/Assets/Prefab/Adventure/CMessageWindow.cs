@@ -53,7 +53,7 @@ public class CMessageWindow : MonoBehaviour
 	public void Set(string _text)
 	{
 		m_Source = _text;
-		m_Text = CScriptText.PrepareSetMessage(_text, true);
+		m_Text = CScriptText.PrepareSetMessage(_text, false);
 		m_Time = 0.0f;
 		m_Count = 0;
 		m_Label.text = string.Empty;
