@@ -214,6 +214,8 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (m_parent == p) return;
+			// As Unity, a transform never becomes its own ancestor (CWebApiUserData sets its parent to its own transform).
+			for (Transform t = p; t != null; t = t.m_parent) if (t == this) return;
 			bool before = gameObject.activeInHierarchy;
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = p;

@@ -383,7 +383,7 @@ public class CSceneMyPage : CSceneBase, CWebApiUserDataDelegate
 
 							//強制ADVの時は渡されてくる処理がcommandじゃなくCOMMAND
 							//commandは大文字小文字気をつけて
-							CWebApiCommand.Instance.SetCommand( (CURLScheme.CData)dataResult["COMMAND"] );
+							CWebApiCommand.Instance.SetCommand( (string)dataResult["COMMAND"] );
 							CWebApiCommand.Instance.CommandAction();
 						}
 						else if(dataResult["command"] != null)
