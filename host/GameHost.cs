@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 public static class GameHost
@@ -24,6 +25,7 @@ public static class GameHost
 	public static void Setup(bool freshData)
 	{
 		Engine.Reset();
+		ResetGameStatics();
 		if (freshData && Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
 		Directory.CreateDirectory(DataFolder);
 		Application.persistentDataPath = DataFolder;
@@ -42,6 +44,18 @@ public static class GameHost
 			ServerUrl = Server.Url;
 		}
 		Engine.Print("host", "server " + ServerUrl);
+	}
+
+	/// <summary>The game's static fields as a new process has them (a test may start the game more than once).</summary>
+	private static void ResetGameStatics()
+	{
+		foreach (Type t in Scenes.GameType("CSceneInit").Assembly.GetTypes())
+		{
+			if (t.ContainsGenericParameters) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
 	}
 
 	/// <summary>Loads the first scene and runs the script (null: DefaultFrames frames). False when the run failed.</summary>

@@ -8,7 +8,7 @@ using Xunit;
 
 public class BillingTests
 {
-	const string Addon = "jewel100";
+	const string Addon = "com.chip.daisy.jewel100";
 
 	// The phone as CSceneInit leaves it: the manager scenes loaded and CAddOn initialised.
 	static void Boot(bool fresh)
@@ -91,7 +91,7 @@ public class BillingTests
 		string[] parts = listener.m_game_api_receiptdata.Split('&');
 		Assert.Equal(new[] { Addon, GoogleIAB.Owned[0].originalJson, GoogleIAB.Owned[0].signature }, parts);
 
-		GoogleIAB.queryInventory(new[] { Addon, "jewel500" });
+		GoogleIAB.queryInventory(new[] { Addon, "com.chip.daisy.jewel500" });
 		GameHost.Step(1);
 		Assert.Equal(GoogleIABEventListener.Status_Type.RESTORE_OK, listener.StatusType);
 		List<string> held = listener.m_restorelist;		// CAddOn keeps this list and removes from it itself
@@ -134,6 +134,7 @@ public class BillingTests
 	{
 		for (int i = 0; i < 300 && GoogleIAB.Owned.Count > 0; i++) Assert.True(GameHost.Step(1));
 		Assert.Empty(GoogleIAB.Owned);
+		Assert.True(GameHost.Step(2));		// CAddOn takes the store's answer in its next Update
 		Assert.Equal(0, ReceiptSyori.ReceiptManager.Instance.getFactor());
 		Assert.Equal(0, CSaveLoadManager.LoadInt("buyaddon"));
 	}

@@ -59,6 +59,8 @@ public static class GoogleIAB
 
 	private static readonly List<GooglePurchase> s_owned = new List<GooglePurchase>();
 	private static int s_orders;
+	// A store's order ids never repeat, not even from one run to the next.
+	private static readonly string s_orderBase = (DateTime.UtcNow.Ticks / 10000).ToString();
 
 	public static string PublicKey { get; private set; }
 	public static bool Bound { get; private set; }
@@ -78,7 +80,6 @@ public static class GoogleIAB
 		SubscriptionsSupported = true;
 		BillingSupported = true;
 		s_owned.Clear();
-		s_orders = 0;
 		PublicKey = null;
 		Bound = false;
 		AutoVerifySignatures = false;
@@ -190,7 +191,7 @@ public static class GoogleIAB
 		GooglePurchase p = new GooglePurchase
 		{
 			packageName = PackageName,
-			orderId = "GPA.0000-0000-0000-" + s_orders.ToString("D5"),
+			orderId = "GPA." + s_orderBase + "-" + s_orders.ToString("D5"),
 			productId = sku,
 			developerPayload = "",
 			type = "inapp",

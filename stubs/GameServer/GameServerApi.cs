@@ -863,7 +863,7 @@ public sealed class GameServerApi
 	{
 		List<string> ids = new List<string>();
 		foreach (string[] a in Catalog("addon")) ids.Add(a[1]);
-		r.Result["product_id_list"] = ids;
+		r.Result["productid_list"] = ids;
 	}
 
 	/// <summary>buy_set_jewel (receipts, signature), buy_jewel and buy_jewel_set: the store's receipt, checked against its
