@@ -78,7 +78,17 @@ public class UISprite : UIBasicSprite
 	public UIAtlas atlas;
 	[SerializeField] private string m_spriteName;
 
-	public string spriteName { get { return m_spriteName; } set { m_spriteName = value; } }
+	/// <summary>A changed sprite is printed as [sprite] NAME SPRITE.</summary>
+	public string spriteName
+	{
+		get { return m_spriteName; }
+		set
+		{
+			if (value == m_spriteName) return;
+			m_spriteName = value;
+			if (IsLive) Engine.Print("sprite", name + " " + value);
+		}
+	}
 
 	/// <summary>The atlas material once an atlas is set.</summary>
 	public override Material material

@@ -60,6 +60,8 @@ public class GoogleIABEventListener : MonoBehaviour
 		case "init":
 			if( _result.Success ) {
 				m_iabsupport = IAB_SPSTATE.OK;
+			} else if( m_iabsupport == IAB_SPSTATE.SETUP_FAIL || m_iabsupport == IAB_SPSTATE.UNSUPPORTED ) {
+				m_iabsupport = IAB_SPSTATE.IABH_INIT_ERROR;		// ショップの再接続(ReInit)も失敗した
 			} else if( _result.Response == BILLING_UNAVAILABLE ) {
 				m_iabsupport = IAB_SPSTATE.UNSUPPORTED;
 			} else {
