@@ -153,6 +153,10 @@ public static class GameHost
 			case "quit":
 				Application.Quit();
 				return true;
+			case "device":
+				// Which phone runs the game (its id, as SystemInfo and the Android id report it); first in a script.
+				SystemInfo.deviceUniqueIdentifier = rest;
+				return true;
 			default:
 				return Fail("unknown script command " + cmd);
 		}

@@ -3,8 +3,8 @@
 // of its data folder ("res/<resource_key>/<file>", or "res/<resource_key>.zip" for a folder of several files, zipped
 // when asked), blank placeholder images ("img/<name>.png") and a plain HTML page for every other path (the web pages:
 // "<page name>?<query>"). Each request prints one line: "[api] POST <path>", "[download] <path>" or "[web] GET <path>".
-// Players live in memory by pid; when given a state file the server also keeps them there, so that a later start of
-// the server still knows them, as the real one would.
+// Players live in memory by pid; when given a state file the server also keeps them there, and its port beside it,
+// so that a later start of the server still knows them at the same address, as the real one would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,14 +35,23 @@ public sealed class GameServer
 	{
 		DataFolder = dataFolder;
 		m_api = new GameServerApi(this, stateFile);
+		// Its address stays from start to start when it can (the phone keeps download URLs), as a real server's does.
+		string portFile = stateFile == null ? null : stateFile + ".port";
+		int saved;
+		if (portFile == null || !File.Exists(portFile) || !int.TryParse(File.ReadAllText(portFile), out saved)) saved = 0;
 		for (int attempt = 0; ; attempt++)
 		{
-			int port = FreePort();
+			int port = attempt == 0 && saved > 0 ? saved : FreePort();
 			Url = "http://127.0.0.1:" + port + "/";
 			m_listener.Prefixes.Clear();
 			m_listener.Prefixes.Add(Url);
 			try { m_listener.Start(); break; }
-			catch (HttpListenerException) { if (attempt > 5) throw; }
+			catch (Exception e) { if (attempt > 5 || !(e is HttpListenerException || e is SocketException)) throw; }
+		}
+		if (portFile != null)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(portFile));
+			File.WriteAllText(portFile, new Uri(Url).Port.ToString(CultureInfo.InvariantCulture));
 		}
 		m_thread = new Thread(Serve) { IsBackground = true, Name = "GameServer" };
 		m_thread.Start();

@@ -257,7 +257,7 @@ public class CSceneLoading : CSceneBase, CDownloadDelegate {
 	{
 		string defpath = "loading/loading001/";
 		//リストにjsonファイルを取得し、書かれているファイル名をTextureにいれる
-		Hashtable header = CFileManager.LoadJson(defpath + "header.json");
+		Hashtable header = CFileManager.LoadJson(defpath + "header.json", false);
 		if( header == null ){
 			return false;
 		}

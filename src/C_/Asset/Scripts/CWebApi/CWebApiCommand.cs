@@ -100,7 +100,7 @@ public class CWebApiCommand: UnityEngine.MonoBehaviour, CWebApiUserDataDelegate
 				//----------------------------------------------------------
                 // 初回設定用
 
-				if( _s.m_url.Contains("init_player") == true)
+				if( _error_code == 0 && _s.m_url.Contains("init_player") == true)
 				{
 					//初回呼ばれるのでここにフラグ立てる
 					CPartyTrack.SendNameEnd();
