@@ -85,7 +85,7 @@ public class CSceneStoryEvent : CSceneBase
 		m_Url = CWebViewMakeURL.Instance.MakeURL(m_PageName, makeURLHash);
 
 		// ヘッダー情報作成
-	 	string path = "character/" + CGlobalConfig.GameKey + "/" + (string)m_csmanager.getNextSceneData("KEY_KARE_ROOM_CHARACTER_KEY") + "/";
+	 	string path = "character/" + CGlobalConfig.GameKey + "/" + (string)m_csmanager.getNextSceneData("EVENT_CHARACTER_KEY") + "/";
     	Hashtable header = CFileManager.LoadJson(path + "header.json", true);   
 		string name = (string)header["full_name"]; 
 

@@ -30,6 +30,8 @@ public sealed class GameServer
 	/// <summary>The folder of the server's files: catalog.txt, blank.png and resources/.</summary>
 	public string DataFolder { get; private set; }
 	public GameServerApi Api { get { return m_api; } }
+	/// <summary>How far the server's clock (its server_date) is set from this machine's.</summary>
+	public TimeSpan ClockOffset;
 
 	private GameServer(string dataFolder, string stateFile)
 	{

@@ -213,7 +213,7 @@ public sealed class GameServerApi
 				answer["error_message"] = e.Message;
 			}
 		}
-		answer["server_date"] = DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture);
+		answer["server_date"] = (DateTime.Now + m_server.ClockOffset).ToString(DateFormat, CultureInfo.InvariantCulture);
 		return GameServer.Json(answer);
 	}
 

@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW and WWWForm (UnityEngine): real HTTP GET, POST of a form, and file:// reads.
 // The request completes before the constructor returns, as on an infinitely fast network, so runs are repeatable.
+// While Application.internetReachability is NotReachable (the phone offline) a request fails with no answer.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -57,6 +58,7 @@ namespace UnityEngine
 			try
 			{
 				if (url.StartsWith("file://")) ReadFile(url.Substring(7));
+				else if (Application.internetReachability == NetworkReachability.NotReachable) error = "Could not resolve host";
 				else if (url.StartsWith("http://") || url.StartsWith("https://")) Request(postData, headers);
 				else error = "unsupported URL";
 			}

@@ -53,10 +53,10 @@ public class CSceneQuestCapsule : CSceneBase {
 
 	private void InitWebView() {
 		var data = new Hashtable();
-		data.Add( "game_key",m_csmanager.getNextSceneData("GAME_KEY"));	
-		data.Add( "character_key",m_csmanager.getNextSceneData("CHARACTER_KEY"));	
-		data.Add( "quest_key",m_csmanager.getNextSceneData("QUEST_KEY"));	
-		data.Add( "capsule_key",m_csmanager.getNextSceneData("CAPSULE_KEY"));	
+		data.Add( "game_key",m_csmanager.getNextSceneData("KEY_WEBVIEWROOM_TYPE_GACHAKEY_GAME_KEY"));	
+		data.Add( "character_key",m_csmanager.getNextSceneData("KEY_WEBVIEWROOM_TYPE_GACHAKEY_CHARACTER_KEY"));	
+		data.Add( "quest_key",m_csmanager.getNextSceneData("KEY_WEBVIEWROOM_TYPE_GACHAKEY_QUEST_KEY"));	
+		data.Add( "capsule_key",m_csmanager.getNextSceneData("KEY_WEBVIEWROOM_TYPE_GACHAKEY_EVENT"));	
 		
 		m_Url = CWebViewMakeURL.Instance.MakeURL( m_PageName, data );
 		
