@@ -58,11 +58,21 @@ public static class GameHost
 		}
 	}
 
-	/// <summary>Loads the first scene and runs the script (null: DefaultFrames frames). False when the run failed.</summary>
+	/// <summary>Loads the first scene and runs the script (null: DefaultFrames frames). False when the run failed.
+	/// A first line "start SCENE" starts that development scene instead of Init, as the editor plays an open scene.</summary>
 	public static bool Run(IEnumerable<string> script)
 	{
-		Engine.Print("host", "start");
-		Application.LoadLevel("Init");
+		string first = "Init";
+		if (script != null)
+		{
+			List<string> lines = new List<string>(script);
+			if (lines.Count > 0 && lines[0].StartsWith("start ")) { first = lines[0].Substring(6).Trim(); lines.RemoveAt(0); }
+			script = lines;
+		}
+		Engine.Print("host", "start " + first);
+		// CSceneBase loads the config after the common menu, which reads it first: give a development scene its config.
+		if (first != "Init") Application.LoadLevelAdditive("GlobalConfig");
+		Application.LoadLevel(first);
 		bool ok = script == null ? Step(DefaultFrames) : RunScript(script);
 		Engine.Print("host", (ok ? "done" : "failed") + " after " + Engine.FrameCount + " frames in scene " + Application.loadedLevelName);
 		return ok;
@@ -150,6 +160,21 @@ public static class GameHost
 			case "type":
 				if (!TouchScreenKeyboard.Type(rest)) return Fail("no keyboard is open");
 				return Step(1);
+			case "slide":
+			{
+				// A finger moves a slider (NGUI's UISlider) to VALUE (0..1), which calls its On Value Change.
+				GameObject target = GameObject.Find(args[0]);
+				if (target == null || target.GetComponent<UISlider>() == null) return Fail("no slider " + args[0]);
+				target.GetComponent<UISlider>().Set(float.Parse(args[1], CultureInfo.InvariantCulture));
+				return Step(1);
+			}
+			case "gui":
+				// The debug GUI's button with that label is pressed on the next OnGUI.
+				GUI.PressedButton = rest;
+				if (!Step(1)) return false;
+				if (GUI.PressedButton == null) return true;
+				GUI.PressedButton = null;
+				return Fail("no GUI button " + rest);
 			case "quit":
 				Application.Quit();
 				return true;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's assets and rendering objects (UnityEngine): Resources, TextAsset, AudioClip, AudioSource,
 // textures, materials, camera, renderer, colliders, GL and GUI. Files under the game's Resources folder load for real;
-// nothing is drawn: textures keep their size, audio sources keep their play state and print what they play.
+// nothing is drawn: textures keep their size, audio sources keep their play state and print what they play and the
+// volume changes heard.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,13 +91,14 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get; private set; }
-		public bool isReadyToPlay { get { return true; } }
+		/// <summary>False when nothing was read (a failed WWW): such a clip plays nothing.</summary>
+		public bool isReadyToPlay { get; private set; }
 		public int frequency { get; private set; }
 
 		// The length comes from a WAV header; other formats are taken as one second (nothing is decoded).
 		internal static AudioClip FromBytes(string name, byte[] data)
 		{
-			AudioClip clip = new AudioClip { name = name, length = 1f, frequency = 44100 };
+			AudioClip clip = new AudioClip { name = name, length = 1f, frequency = 44100, isReadyToPlay = data != null && data.Length > 0 };
 			if (data != null && data.Length >= 44 && Encoding.ASCII.GetString(data, 0, 4) == "RIFF" && Encoding.ASCII.GetString(data, 8, 4) == "WAVE")
 			{
 				int byteRate = BitConverter.ToInt32(data, 28);
@@ -109,7 +111,9 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
+		private AudioClip m_clip;
+		/// <summary>Another clip stops what is playing, as in Unity.</summary>
+		public AudioClip clip { get { return m_clip; } set { if (value != m_clip) Stop(); m_clip = value; } }
 		private float m_volume = 1f;
 		public bool loop;
 		public float pitch = 1f;
@@ -118,7 +122,17 @@ namespace UnityEngine
 		private bool m_playing, m_paused;
 		private float m_time;
 
-		public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
+		/// <summary>A change heard (while playing) prints "[audio] volume <clip> <v>".</summary>
+		public float volume
+		{
+			get { return m_volume; }
+			set
+			{
+				float v = Mathf.Clamp01(value);
+				if (isPlaying && v.ToString("F2") != m_volume.ToString("F2")) Engine.Print("audio", string.Format("volume {0} {1:F2}", clip.name, v));
+				m_volume = v;
+			}
+		}
 		public float time { get { return m_time; } set { m_time = value; } }
 		public bool isPlaying { get { Advance(); return m_playing && !m_paused; } }
 
@@ -139,7 +153,7 @@ namespace UnityEngine
 		public void Play()
 		{
 			Advance();
-			if (clip == null) return;
+			if (clip == null || !clip.isReadyToPlay) return;
 			if (!m_paused) m_time = 0;
 			m_playing = true;
 			m_paused = false;

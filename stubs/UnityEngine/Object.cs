@@ -229,8 +229,11 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 		public Transform GetChild(int index) { return m_children[index]; }
 		public Transform FindChild(string name) { return Find(name); }
+		/// <summary>An empty path (or none) is this transform: the game asks for a Live2D model's child by a file name it
+		/// may not have (CLive2DManager.GetLive2D) and goes on with the model.</summary>
 		public Transform Find(string name)
 		{
+			if (string.IsNullOrEmpty(name)) return this;
 			Transform t = this;
 			foreach (string part in name.Split('/'))
 			{

@@ -61,15 +61,13 @@ public static class Crypto
 		return true;
 	}
 
-	// 暗号化ファイルを復号した "<名前>_d<拡張子>" を作り、そのパスを返す (使い終わったら呼び出し側が消す)
+	// 暗号化ファイルを復号した "<名前>_d<拡張子>" を作り、そのファイルのパスを返す (使い終わったら呼び出し側が消すので file:// は付けない)
 	public static string DecFileCreate(string _path, string _ext)
 	{
-		string scheme = string.Empty;
 		string path = _path;
 		if (path.StartsWith("file://"))
 		{
-			scheme = "file://";
-			path = path.Substring(scheme.Length);
+			path = path.Substring("file://".Length);
 		}
 		string name = path.EndsWith(_ext) ? path.Substring(0, path.Length - _ext.Length) : path;
 		string dec_path = name + "_d" + _ext;
@@ -81,6 +79,6 @@ public static class Crypto
 		{
 			CDebugInfo.FileError(path);
 		}
-		return scheme + dec_path;
+		return dec_path;
 	}
 }

@@ -1394,20 +1394,20 @@ public class CSoundManager : MonoBehaviour
 	private void UpdateBGM()
 	{
 		UpdateAudio( (int)eAUDIOSOURCE_BGMSLOTID.BGM_SLOTMAX , m_AudioSlotListBGM );
-		CheckCryptLoad(m_CryptBGMNameList);
+		CheckCryptLoad(m_CryptBGMNameList, m_AudioClipListBGM);
 	}
 
 	private void UpdateSE()
 	{
 		UpdateAudio( (int)eAUDIOSOURCE_SESLOTID.SE_SLOTMAX , m_AudioSlotListSE );
-		CheckCryptLoad(m_CryptSENameList);
+		CheckCryptLoad(m_CryptSENameList, m_AudioClipListSE);
 	}
 
 	private void UpdateVOICE()
 	{
 		UpdateAudio( (int)eAUDIOSOURCE_VOICESLOTID.VOICE_SLOTMAX , m_AudioSlotListVOICE );
 
-		CheckCryptLoad(m_CryptVOICENameList);
+		CheckCryptLoad(m_CryptVOICENameList, m_AudioClipListVOICE);
 
 
 		string vname = "";
@@ -1539,7 +1539,7 @@ public class CSoundManager : MonoBehaviour
 		return flg;
 	}
 
-	private void CheckCryptLoad(Hashtable _name_list)
+	private void CheckCryptLoad(Hashtable _name_list, ArrayList _list)
 	{
 		if(_name_list.Count > 0)
 		{
@@ -1547,7 +1547,7 @@ public class CSoundManager : MonoBehaviour
 
 			foreach(DictionaryEntry de in _name_list)
 			{
-				if(LoadCheckBGM((string)de.Key))
+				if(LoadCheckArrayList((string)de.Key, _list))
 				{
 					list.Add( (string)de.Key );
 
