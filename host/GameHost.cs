@@ -128,6 +128,16 @@ public static class GameHost
 				Input.QueueTouch(x, y, TouchPhase.Ended);
 				return Step(2);
 			}
+			case "swipe":
+			{
+				// A drag: the touch begins at x1 y1, moves evenly for the given frames (10) and ends at x2 y2.
+				float[] p = Array.ConvertAll(args, a => float.Parse(a, CultureInfo.InvariantCulture));
+				int frames = args.Length > 4 ? (int)p[4] : 10;
+				Input.QueueTouch(p[0], p[1], TouchPhase.Began);
+				for (int i = 1; i < frames; i++) Input.QueueTouch(p[0] + (p[2] - p[0]) * i / frames, p[1] + (p[3] - p[1]) * i / frames, TouchPhase.Moved);
+				Input.QueueTouch(p[2], p[3], TouchPhase.Ended);
+				return Step(frames + 1);
+			}
 			case "press":
 			{
 				GameObject target = GameObject.Find(rest);
@@ -136,7 +146,8 @@ public static class GameHost
 				return Step(1);
 			}
 			case "page":
-				if (!WebViewObject.Page(rest)) return Fail("no web page is shown");
+				// $SERVER/ stands for the server's base URL, which the page would write out.
+				if (!WebViewObject.Page(rest.Replace("$SERVER/", ServerUrl))) return Fail("no web page is shown");
 				return Step(1);
 			case "link":
 				if (!WebViewObject.Link(rest)) return Fail("no web page is shown");

@@ -129,6 +129,8 @@ public sealed class GameServerApi
 
 	private const string DateFormat = "yyyyMMddHHmmss";
 	private static readonly string[] s_walletFields = { "jewel", "ticket", "coin", "work_point", "closet_size", "work_point_recovery_time", "work_point_max" };
+	/// <summary>The item types that go in the closet (the avatar's).</summary>
+	private static readonly string[] s_closetTypes = { "HAIR", "FACE", "TOPS", "ONEP", "BOTTOMS", "SHOES", "ACCE1", "ACCE2", "ACCE3", "ROOM", "ORNA" };
 
 	private readonly GameServer m_server;
 	private readonly string m_stateFile;
@@ -396,7 +398,7 @@ public sealed class GameServerApi
 				item = p.Items[key] = new Item { Type = e != null ? e[2] : "EVENT", IncDate = Now() };
 			}
 			item.Count += count;
-			item.Know = 0;
+			item.Know = 1;
 			r.Objects.Add(ItemObject(p, key));
 		}
 		r.Objects.Add(Obj("type", "acquisition.item", "item_key", key, "count", count));
@@ -448,7 +450,11 @@ public sealed class GameServerApi
 		foreach (string game in Games())
 		{
 			r.Objects.Add(GameStatus(p, game));
-			foreach (string character in Characters(game)) r.Objects.Add(CharacterStatus(p, game, character));
+			foreach (string character in Characters(game))
+			{
+				r.Objects.Add(CharacterStatus(p, game, character));
+				r.Objects.Add(AlbumCount(p, game, character));
+			}
 		}
 		foreach (string key in p.Items.Keys) r.Objects.Add(ItemObject(p, key));
 		foreach (KeyValuePair<int, string> e in p.Equip) r.Objects.Add(Obj("type", "player.equip_item", "equip_index", e.Key, "item_key", e.Value));
@@ -623,9 +629,15 @@ public sealed class GameServerApi
 		CheckCharacter(game, character);
 		r.Player.Albums.Add(game + "/" + character + "/" + kind + "/" + key);
 		r.Objects.Add(Obj("type", "character." + kind, "game_key", game, "character_key", character, kind + "_key", key, "flag", 1));
+		r.Objects.Add(AlbumCount(r.Player, game, character));
+	}
+
+	/// <summary>The character.album object: how many stills and voices of the character the album holds.</summary>
+	private static object AlbumCount(Player p, string game, string character)
+	{
 		int count = 0;
-		foreach (string a in r.Player.Albums) if (a.StartsWith(game + "/" + character + "/")) count++;
-		r.Objects.Add(Obj("type", "character.album", "character_key", character, "count", count));
+		foreach (string a in p.Albums) if (a.StartsWith(game + "/" + character + "/")) count++;
+		return Obj("type", "character.album", "character_key", character, "count", count);
 	}
 
 	// ---- characters ----
@@ -678,6 +690,7 @@ public sealed class GameServerApi
 		int count = r.Int("count");
 		if (count < 1) throw new ApiError(40050, "count " + count);
 		string[] set = CatalogEntry("shop", r.Str("shop_set_key"), 40040);	// shop <key> <currency> <price> <item> <count>
+		ClosetRoom(r, new[] { set[4] }, int.Parse(set[5], CultureInfo.InvariantCulture) * count);
 		Spend(r, set[2], int.Parse(set[3], CultureInfo.InvariantCulture) * count);
 		Give(r, set[4], int.Parse(set[5], CultureInfo.InvariantCulture) * count);
 	}
@@ -686,16 +699,25 @@ public sealed class GameServerApi
 	{
 		string[] capsule = CatalogEntry("capsule", r.Str("capsule_key"), 40070);	// capsule <key> <currency> <price> <item,...>
 		int draws = Math.Max(1, r.Int("capsule_index"));
-		Spend(r, capsule[2], int.Parse(capsule[3], CultureInfo.InvariantCulture) * draws);
 		string[] pool = capsule[4].Split(',');
 		List<string> got = new List<string>();
-		for (int i = 0; i < draws; i++)
-		{
-			string key = pool[r.Player.Draws++ % pool.Length];
-			Give(r, key, 1);
-			got.Add(key);
-		}
+		for (int i = 0; i < draws; i++) got.Add(pool[(r.Player.Draws + i) % pool.Length]);
+		ClosetRoom(r, got, 1);
+		Spend(r, capsule[2], int.Parse(capsule[3], CultureInfo.InvariantCulture) * draws);
+		r.Player.Draws += draws;
+		foreach (string key in got) Give(r, key, 1);
 		r.Result["item_key"] = got;
+	}
+
+	/// <summary>More avatar items (each key count times) than the closet (wallet closet_size) holds: 40060.</summary>
+	private void ClosetRoom(Request r, IEnumerable<string> keys, int count)
+	{
+		int held = 0;
+		foreach (string key in keys)
+			if (Catalog("item").Exists(l => l.Length > 2 && l[1] == key && Array.IndexOf(s_closetTypes, l[2]) >= 0)) held += count;
+		if (held == 0) return;
+		foreach (Item item in r.Player.Items.Values) if (Array.IndexOf(s_closetTypes, item.Type) >= 0) held += item.Count;
+		if (held > Get(r.Player.Wallet, "closet_size")) throw new ApiError(40060, "closet full");
 	}
 
 	private void PresentItem(Request r)
@@ -753,12 +775,12 @@ public sealed class GameServerApi
 		r.Result["url"] = m_server.Url + "img/" + key + "_" + r.Int("quality_level") + ".png";
 	}
 
-	/// <summary>Clears the "new" badge of the items.</summary>
+	/// <summary>Clears the "new" badge of the items (know 1: new, 0: seen).</summary>
 	private void DeleteAvatarBatch(Request r)
 	{
 		foreach (string key in r.List("item_key"))
 		{
-			Owned(r, key, 1).Know = 1;
+			Owned(r, key, 1).Know = 0;
 			r.Objects.Add(ItemObject(r.Player, key));
 		}
 	}
@@ -776,7 +798,7 @@ public sealed class GameServerApi
 	{
 		Player p = r.Player;
 		int fresh = 0;
-		foreach (Item item in p.Items.Values) if (item.Know == 0 && item.Count > 0) fresh++;
+		foreach (Item item in p.Items.Values) if (item.Know != 0 && item.Count > 0) fresh++;
 		r.Objects.Add(Obj("type", "player.batch_status", "mypage", p.Mails.FindAll(m => !m.Read).Count + p.Gifts.Count, "myroom", fresh, "character_room", 0));
 	}
 
