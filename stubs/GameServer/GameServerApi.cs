@@ -474,7 +474,8 @@ public sealed class GameServerApi
 	/// <summary>init_player, set_player_name, playerinfo_set: a name of 1 to 8 characters each.</summary>
 	private void SetName(Request r)
 	{
-		string first = r.Str("first_name").Trim(), second = r.Str("second_name").Trim();
+		// A page's command carries the name %-escaped, as the page put it into its URL.
+		string first = Uri.UnescapeDataString(r.Str("first_name")).Trim(), second = Uri.UnescapeDataString(r.Str("second_name")).Trim();
 		if (first.Length == 0 || second.Length == 0 || first.Length > 8 || second.Length > 8) throw new ApiError(20010, "name format");
 		Player p = r.Player;
 		p.FirstName = first;
