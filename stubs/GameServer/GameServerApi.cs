@@ -613,7 +613,9 @@ public sealed class GameServerApi
 		p.Passes[pass] = values;
 		r.Objects.Add(Obj("type", "scenario.pass", "game_key", game, "scenario_key", scenario, "pass_key", pass, "pass_type", type, "values", values));
 		r.Result["result_code"] = resultCode;
-		r.Result["command"] = null;
+		// A pass she cannot pay for sends her to the shop of its currency; back in the story, it goes on at the NG label.
+		bool unpaid = resultCode == 0 && Array.IndexOf(s_walletFields, type.ToLowerInvariant()) >= 0;
+		r.Result["command"] = unpaid ? "webScene(NONE," + Uri.EscapeDataString("ショップ") + ",/shop_currency?currency=" + type.ToUpperInvariant() + ",SHOP)" : null;
 	}
 
 	private void AlbumFlag(Request r)

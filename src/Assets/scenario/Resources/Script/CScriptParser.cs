@@ -2333,6 +2333,7 @@ public class CScriptParser : MonoBehaviour
 		}
 		this.messageAuto = false;
 		this.messageSkip = false;
+		base.StopCoroutine("AutoMessage");
 		return CScriptParserStruct.eState.SelectWait;
 	}
 
@@ -3209,7 +3210,7 @@ public class CScriptParser : MonoBehaviour
 		this.m_DispName = string.Empty;
 		if (this.messageAuto)
 		{
-			base.StartCoroutine(this.AutoMessage());
+			base.StartCoroutine("AutoMessage");
 		}
 		if (this.messageSkip)
 		{
