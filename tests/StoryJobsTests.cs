@@ -9,7 +9,7 @@ public class StoryJobsTests
 	private const string ToTitle = "until Rule 300\nwait 20\npage sceneChange(opening_movie)\nuntil OPMovie 600\nwait 200\nuntil Title 900\nwait 30\ntap\nuntil Adventure 300\n";
 	// After the prologue: the name, prologue B, the tutorial's start avatar, My Page, chr_sora's story page.
 	private const string ToStoryPage =
-		"until NewName 600\nwait 30\npage executionAPI(methods/init_player,first_name:Hana,second_name:Yamada)\nuntil TutorialWebViewRoom 900\nwait 30\n" +
+		"until NewName 600\nwait 30\npage executionAPI(methods/init_player,first_name:Hana,second_name:Yamada)\nuntil Adventure 300\nwait 40\npress Skip\nuntil TutorialWebViewRoom 900\nwait 30\n" +
 		"page executionAPI(methods/select_start_avator,start_avator_key:avt_tops_001)\nwait 30\npage sceneChange(mypage)\n" +
 		"until MyPage 300\nwait 60\npopup 0\nwait 60\npage sceneChange(character_story,daisy,chr_sora)\nuntil StoryMode 300\nwait 30\n";
 	private const string Play = "page playScenario(scn_sora_01.chr_sora.daisy)\nuntil Adventure 300\nwait 60\n";
