@@ -118,6 +118,8 @@ public static class GameHost
 		switch (cmd)
 		{
 			case "wait":
+				// "wait 2s": real seconds pass (the phone's clock is the real one), then a frame.
+				if (args.Length > 0 && args[0].EndsWith("s")) { System.Threading.Thread.Sleep((int)(1000 * float.Parse(args[0].TrimEnd('s'), CultureInfo.InvariantCulture))); return Step(1); }
 				return Step(args.Length > 0 ? int.Parse(args[0]) : 1);
 			case "until":
 			{
@@ -166,8 +168,12 @@ public static class GameHost
 				if (!AndroidPlugins.Popup.Press(int.Parse(args[0]))) return Fail("no popup is open");
 				return Step(1);
 			case "key":
-				Input.QueueKey((KeyCode)Enum.Parse(typeof(KeyCode), args[0], true));
+			{
+				KeyCode key;
+				if (!Enum.TryParse(args[0], true, out key)) return Fail("no key " + args[0]);
+				Input.QueueKey(key);
 				return Step(1);
+			}
 			case "type":
 				if (!TouchScreenKeyboard.Type(rest)) return Fail("no keyboard is open");
 				return Step(1);
@@ -186,6 +192,17 @@ public static class GameHost
 				if (GUI.PressedButton == null) return true;
 				GUI.PressedButton = null;
 				return Fail("no GUI button " + rest);
+			case "clock":
+			{
+				// The server's clock jumps to MINUTES minutes from its next day change at 04:00 and runs on from there.
+				DateTime change = DateTime.Today.AddHours(DateTime.Now.Hour < 4 ? 4 : 28);
+				Server.ClockOffset = change.AddMinutes(double.Parse(args[0], CultureInfo.InvariantCulture)) - DateTime.Now;
+				return true;
+			}
+			case "offline":
+				// The phone loses (on) or gets back (off) its network.
+				Application.internetReachability = args[0] == "on" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+				return true;
 			case "quit":
 				Application.Quit();
 				return true;

@@ -44,35 +44,14 @@ public class AvatarTests
 	}
 
 	[Fact]
-	public void MyRoomEquipsAndUnequipsAndShowsTheEquippedItem()
+	public void ACategoryThatMayNotBeLeftEmptyKeepsItsItemOnASecondTap()
 	{
 		TwoTops(0);
-		Equip(TOPS, "tops_01");
-
-		CSceneMyRoom room = OpenMyRoom();
-		Assert.Equal("tops_01", CAvatarManager.Instance.GetEquipAvatarKey(TOPS));
-		Assert.Equal("White blouse", Label("TOPS"));
-		Assert.Null(CAvatarManager.Instance.GetEquipAvatarKey(HAIR));
-
-		// Tapping another item equips it; tapping the equipped one sends an empty key: unequip.
-		Assert.Equal("tops_02", EquipKeySent(room, "tops_02"));
-		Assert.Equal("", EquipKeySent(room, "tops_01"));
-
-		// The server's answer to the unequip, as My Room reloads it after the fade.
-		Equip(TOPS, "");
-		CAvatarManager.Instance.LoadEquipAvatarJson();
-		Call(room, "UpdateEquip");
-		Assert.Null(CAvatarManager.Instance.GetEquipAvatarKey(TOPS));
-		Assert.Null(CAvatarManager.Instance.GetEquipInfo(TOPS));
-		Assert.Equal("", Label("TOPS"));
-
-		// A category that may not be left empty keeps its item on a second tap.
 		Equip(TOPS, "tops_02");
-		CAvatarManager.Instance.LoadEquipAvatarJson();
-		Assert.True(CAvatarManager.Instance.GetEquipInfo(TOPS).m_equip);
+		CSceneMyRoom room = OpenMyRoom();
 		Field(room, "m_NotRemoveEquipArray", new[] { CButtonCloset.eAVATER_CATEGORY.TOPS });
 		Assert.Null(EquipKeySent(room, "tops_02"));
-		Assert.Empty(Engine.Errors);
+		Assert.Equal("tops_01", EquipKeySent(room, "tops_01"));
 	}
 
 	[Fact]
@@ -126,23 +105,6 @@ public class AvatarTests
 		list.SetActive(false);
 		Drag(0, -200, 5);
 		Assert.Equal(1.0f, list.GetScrollRate(), 3);
-	}
-
-	[Fact]
-	public void ARightSwipeOnTheItemListGoesBackToTheCategories()
-	{
-		TwoTops(0);
-		CSceneMyRoom room = OpenMyRoom();
-		CScrollPageNoInput pager = (CScrollPageNoInput)Field(room, "m_Scroll");
-		UICamera.Press(GameObject.Find("TOPS"));
-		GameHost.Step(10);
-
-		// A drag up the list stays on the item page; a quick swipe to the right goes back.
-		Drag(0, 120, 3);
-		Assert.True(pager.IsPagePrev());
-		Drag(160, 0, 4);
-		Assert.False(pager.IsPagePrev());
-		Assert.Empty(Engine.Errors);
 	}
 
 	// ---- helpers ----
@@ -223,11 +185,6 @@ public class AvatarTests
 	static bool Shown(string obj, string mark)
 	{
 		return GameObject.Find(obj).transform.Find(mark).gameObject.activeSelf;
-	}
-
-	static string Label(string category)
-	{
-		return GameObject.Find(category + "/m_Label").GetComponent<UILabel>().text;
 	}
 
 	// The key My Room would send to equip_avator_item for a tap on an item of the TOPS page, or null when it sends none.

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -351,12 +350,11 @@ wait 5
 			AssertInOrder("[scene] ProfileDetail", "[host] > press HeaderLeft", "[scene] ItemList", "[scene] ProfileDetail", "[host] > press HeaderRight", "[scene] MyPage");
 
 			// The server's clock passes 04:00 while the player is on a page: the next page goes back to My Page.
-			Run("page sceneChange(item_list)\nuntil ItemList 300\nwait 30");
-			GameHost.Server.ClockOffset = DateTime.Today.AddHours(4).AddMilliseconds(-800) - DateTime.Now;
-			Run("page executionAPI(methods/get_player_batch_status)\nwait 10");
-			Thread.Sleep(1500);
-			Run("page sceneChange(vmail_box)\nuntil MailBox 300\nwait 30\npopup 0\nuntil MyPage 300");
+			Run("page sceneChange(item_list)\nuntil ItemList 300\nwait 30\nclock -0.0134\npage executionAPI(methods/get_player_batch_status)\nwait 10\nwait 1.5s\n" +
+				"page sceneChange(vmail_box)\nuntil MailBox 300\nwait 30\npopup 0\nuntil MyPage 300");
 			AssertInOrder("[scene] MailBox", "[popup] confirm / 日付が変わりました。", "[popup] press 0 OK", "[scene] MyPage");
+			// A key that the phone has not got: the step fails.
+			Assert.False(GameHost.RunScript(new[] { "key B" }));
 		}
 	}
 
@@ -367,10 +365,11 @@ wait 5
 		{
 			Run(AtMyPage);
 			Engine.Lines.Clear();
-			Application.internetReachability = NetworkReachability.NotReachable;
-			Run("page executionAPI(methods/get_player_batch_status)\nwait 10");
-			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			Run(@"popup 0
+			Run(@"offline on
+page executionAPI(methods/get_player_batch_status)
+wait 10
+offline off
+popup 0
 wait 10
 page executionAPI(methods/present_item,game_key:daisy,character_key:chr_sora,item_key:itm_cake,count:1)
 wait 10

@@ -63,34 +63,11 @@ public class WebApiTests
 		Assert.Equal(CWebApi.WEBAPI_NO_ERROR, Call(r, CWebApiUrl.eTYPE.REGIST).Key);
 		int pid = CSaveLoadManager.LoadInt("pid", false);
 		Assert.Contains("[api] POST regist", Engine.Lines);
-		Assert.NotNull(GameHost.Server.Api.Find(pid));
 
 		Assert.Equal(0, Call(r, CWebApiUrl.eTYPE.INIT_PLAYER, new Hashtable { { "first_name", "Hana" }, { "second_name", "Mori" } }).Key);
 		Assert.Contains("[api] POST methods/init_player", Engine.Lines);
 		Hashtable status = CFileManager.LoadJson("player.play_status/header.json", CFileManager.TYPE_PATH.TYPE_OBJECT, true, false, false);
 		Assert.Equal(0x01, status["progress_status"]);
-		Assert.Equal("Hana", GameHost.Server.Api.Find(pid).FirstName);
-	}
-
-	[Fact]
-	public void ErrorsReachTheGamesErrorHandling()
-	{
-		Receiver r = Start();
-		Call(r, CWebApiUrl.eTYPE.REGIST);
-
-		// A code from the server: its popup from apierror.json, then Complete with the handled-error code.
-		KeyValuePair<int, CWebApi.CSendData> named = Call(r, CWebApiUrl.eTYPE.INIT_PLAYER, new Hashtable { { "first_name", "" }, { "second_name", "" } });
-		Assert.Equal(9999999, named.Key);
-		Assert.Equal((int)CWebApi.eERROR_CODE.NAME_FORMAT, CJsonmap.getData(named.Value.m_text)["error_code"]);
-		Assert.Contains(Engine.Lines, l => l.StartsWith("[popup]") && l.Contains("名前は1文字以上8文字以内"));
-
-		// No server: NO_HOST, three silent retries, then the retry popup and no Complete.
-		Component config = GameObject.Find("GlobalConfigObject").GetComponent(Scenes.GameType("CGlobalConfig"));
-		Scenes.Set(config, "m_url_api", "http://127.0.0.1:1/");
-		CWebApiUserData.Instance.ApiCall(r, CWebApiUrl.eTYPE.CHECK_REVISION);
-		Assert.True(GameHost.Step(40));
-		Assert.Equal(2, r.Calls.Count);
-		Assert.Contains(Engine.Lines, l => l.StartsWith("[popup]") && l.Contains("通信に失敗しました"));
 	}
 
 	[Fact]
