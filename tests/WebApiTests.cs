@@ -61,7 +61,7 @@ public class WebApiTests
 		Receiver r = Start();
 
 		Assert.Equal(CWebApi.WEBAPI_NO_ERROR, Call(r, CWebApiUrl.eTYPE.REGIST).Key);
-		int pid = CSaveLoadManager.LoadInt("pid", false);
+		Assert.True(CSaveLoadManager.LoadInt("pid", false) > 0);
 		Assert.Contains("[api] POST regist", Engine.Lines);
 
 		Assert.Equal(0, Call(r, CWebApiUrl.eTYPE.INIT_PLAYER, new Hashtable { { "first_name", "Hana" }, { "second_name", "Mori" } }).Key);
