@@ -179,8 +179,6 @@ wait 30
 page pushItemListCall(cap_001)
 until CapsuleGetItemList 300
 wait 30
-page itemDetailCall(itm_flower,%E8%8A%B1)
-until CollectionDetail 300
 ");
 		// A command sent while My Page's popup is up runs when it closes.
 		AssertInOrder(run, "[webview] page sceneChange(vmail_box)", "[popup] press 0 close", "[scene] MailBox",
@@ -188,7 +186,7 @@ until CollectionDetail 300
 			"[scene] ItemDetail", "item_detail?item_key=avt_tops_001&", "[webview] page executionAPI(methods/get_player_batch_status)",
 			"[api] POST methods/get_player_batch_status", "/information?update_count=", "[browser] http://www.example.com/news", "[scene] MailBox",
 			"[browser] market://details?id=com.chip.daisy", "[scene] CoinShop", "[scene] TicketShop",
-			"[scene] ShopItemDetail", "shopitemdetail?item_key=itm_flower&shop_set_key=set_flower", "[scene] CapsuleGetItemList", "[scene] CollectionDetail");
+			"[scene] ShopItemDetail", "shopitemdetail?item_key=itm_flower&shop_set_key=set_flower", "[scene] CapsuleGetItemList");
 	}
 
 	[Fact]
@@ -357,6 +355,30 @@ wait 5
 			Thread.Sleep(1500);
 			Run("page sceneChange(vmail_box)\nuntil MailBox 300\nwait 30\npopup 0\nuntil MyPage 300");
 			AssertInOrder("[scene] MailBox", "[popup] confirm / 日付が変わりました。", "[popup] press 0 OK", "[scene] MyPage");
+		}
+	}
+
+	// Scenes with no class of their own (issue 18) open their page from their trigger; the back key or the header goes back.
+	[Fact]
+	public void ScenesWithoutTheirOwnClassOpenTheirPagesAndGoBack()
+	{
+		using (new OwnServer())
+		{
+			Run(AtMyPage + Go("sceneChange(help)", "HelpFaq") + Go("sceneChange(collection,avatar)", "Collection") +
+				Go("itemDetailCall(itm_flower,%E8%8A%B1)", "CollectionDetail") + Go("webScene(SINPLE,c,/copyright,OPTION)", "CopyRight") +
+				Go("webScene(SINPLE,i,/inquiry_top,OPTION)", "Inquiry") + Go("webScene(SINPLE,i,/inquiry_form,OPTION)", "InquiryForm") +
+				Go("webScene(SINPLE,n,/notify_form,OPTION)", "NotifyForm"));
+			CCommonManager.Instance.CallBack_Album();
+			Run("until AlbumList 300\nwait 30");
+			Assert.NotNull(GameObject.Find("SceneObject").GetComponent<CSceneAlbum>());
+			Run("key Escape\nuntil NotifyForm 300\nwait 30\nkey Escape\nuntil InquiryForm 300\nwait 30\n" +
+				"page playScenario(scn_sora_01.chr_sora.daisy)\nuntil Adventure 300\nwait 60\npress Option\nuntil ConfigAdv 300\nwait 30\n" +
+				"press HeaderLeft\nuntil Adventure 300\nwait 60\npress Help\nuntil HelpFaq 300\nwait 30\nkey Escape\nuntil Adventure 300");
+			AssertInOrder("[scene] HelpFaq", "/helpfaq?", "[scene] Collection", "/collection?", "[scene] CollectionDetail", "/collectiondetail?",
+				"[scene] CopyRight", "/copyright?", "[scene] Inquiry", "/inquiry_top?", "[scene] InquiryForm", "/inquiry_form?",
+				"[scene] NotifyForm", "/notify_form?", "[scene] AlbumList", "/albumlist?", "[host] > key Escape", "[scene] NotifyForm",
+				"[host] > key Escape", "[scene] InquiryForm", "[scene] Adventure", "[scene] ConfigAdv", "/configadv?", "[label] m_Label \"オプション\"",
+				"[host] > press HeaderLeft", "[scene] Adventure", "[scene] HelpFaq", "/helpfaq?", "[host] > key Escape", "[scene] Adventure");
 		}
 	}
 
