@@ -123,6 +123,13 @@ public class StartJobsTests
 	}
 
 	[Fact]
+	public void ALaterStartShowsTheWallet()
+	{
+		Run(Registered);
+		InOrder(Run(ToTitle + "tap\nwait 30", false), "[api] POST methods/get_productid_list", "[sprite] Coin2 5");
+	}
+
+	[Fact]
 	public void SecondStartOffersTheInterruptedStoryElseTheOpening()
 	{
 		// The first start stops as the prologue begins.
@@ -154,15 +161,20 @@ public class StartJobsTests
 		int pid = int.Parse(Regex.Match(a.ToString(), "CheckFirstBoot pid : ([0-9]+)").Groups[1].Value);
 
 		// Phone B: a new phone enters the key on the take-over page, then gets the player at the title.
+		Directory.Move(GameHost.DataFolder, GameHost.DataFolder + ".a");
 		HostRun b = Run("device standin-device-0002\n" + Terms + "webScene(NONE,引き継ぎ,/takeover_input,NONE)\nuntil TakeOverInput 600\nwait 20\n" +
 			"page inputform(Default,0,0,takeover_key,/takeover_input?takeover_key=)\ntype " + key + "\nwait 30\n" +
 			"page executionAPI(methods/execute_takeover,takeover_key:" + key + ")\nwait 10\npage sceneChange(title)\nuntil Title 300\nwait 30\n" +
-			"tap\nwait 30\npopup 0\nuntil Adventure 300");
+			"tap\nuntil Adventure 300");
 		InOrder(b, "[api] POST regist", "/takeover_input?takeover_key=" + key, "[api] POST methods/execute_takeover", "[scene] Title",
-			"[popup] notice / このアカウントは引き継ぎが行われました。", "[api] POST methods/get_all_player_data",
 			"[log] progress_status: 1", "target_key : prologescenario.B.daisy");
 		OpenPhone();
 		Assert.Equal(pid, CSaveLoadManager.LoadInt("pid", false));
+
+		// Phone A no longer plays it.
+		Directory.Delete(GameHost.DataFolder, true);
+		Directory.Move(GameHost.DataFolder + ".a", GameHost.DataFolder);
+		InOrder(Run(ToTitle + "tap\nwait 30", false), "[api] POST methods/get_productid_list", "[popup] notice / このアカウントは引き継ぎが行われました。");
 	}
 
 	[Fact]

@@ -63,6 +63,14 @@ public class StoryJobsTests
 	}
 
 	[Fact]
+	public void AStoryTheServerDoesNotHoldIsRefused()
+	{
+		HostRun run = HostRun.Start("until Rule 300\nwait 20\npage webScene(NONE,set_name,/set_name,NONE)\nuntil UserNameSetting 600\nwait 20\n" +
+			"page playScenario(scn_none.chr_sora.daisy)\nwait 30\npopup 0\nuntil Title 300");
+		Assert.True(run.Index("[popup] notice / ストーリーが見つかりません。") > run.Index("[api] POST methods/play_scenario") && !run.Has("[scene] Adventure"), run.ToString());
+	}
+
+	[Fact]
 	public void TextTypesAtTheSpeedSettingATapCompletesItAndTheNextGoesOn()
 	{
 		StoryHere("page playScenario(scn_sora_01.chr_sora.daisy)\nuntil Adventure 300\nwait 45");

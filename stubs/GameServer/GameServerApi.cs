@@ -70,8 +70,6 @@ public sealed class GameServerApi
 		public int LoginDays;
 		public HashSet<string> NoticesSeen = new HashSet<string>();
 		public string TakeoverKey, TakeoverData;
-		/// <summary>Its take-over ran: the next request (but get_all_player_data) answers 94000.</summary>
-		public bool TakenOver;
 	}
 
 	[Serializable]
@@ -188,7 +186,9 @@ public sealed class GameServerApi
 					r.Player = Find(r.Int("pid"));
 					if (r.Player == null) throw new ApiError(91000, "recode not found. table=player_main");
 					if (r.Int("appver") < 1) throw new ApiError(95000, "app version " + r.Opt("appver"));
-					if (r.Player.TakenOver && name != "get_all_player_data") throw new ApiError(94000, "taken over");
+					// The phone: hkey is sha1(tid + day + random) + day + random; another phone's tid after a take-over.
+					string hkey = r.Str("hkey");
+					if (Sha1(r.Player.Tid + hkey.Substring(40)) != hkey.Substring(0, 40)) throw new ApiError(94000, "taken over");
 					bool resync = name == "init_game" || name == "restore_all_data" || name == "get_all_player_data";
 					if (!resync && r.Int("update_count") != r.Player.UpdateCount)
 					{
@@ -197,6 +197,7 @@ public sealed class GameServerApi
 						answer["error_code"] = 60010;
 					}
 					else method(r);
+					r.Objects.Add(Wallet(r.Player));
 				}
 				if (!answer.ContainsKey("error_code"))
 				{
@@ -315,6 +316,11 @@ public sealed class GameServerApi
 		return d;
 	}
 
+	private static string Sha1(string text)
+	{
+		using (SHA1 sha = SHA1.Create()) return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "").ToLowerInvariant();
+	}
+
 	private static string Now() { return DateTime.Now.ToString(DateFormat, CultureInfo.InvariantCulture); }
 
 	private static object PlayStatus(Player p)
@@ -384,11 +390,7 @@ public sealed class GameServerApi
 	private void Give(Request r, string key, int count)
 	{
 		Player p = r.Player;
-		if (Array.IndexOf(s_walletFields, key) >= 0)
-		{
-			p.Wallet[key] = Get(p.Wallet, key) + count;
-			r.Objects.Add(Wallet(p));
-		}
+		if (Array.IndexOf(s_walletFields, key) >= 0) p.Wallet[key] = Get(p.Wallet, key) + count;
 		else
 		{
 			Item item;
@@ -408,7 +410,6 @@ public sealed class GameServerApi
 	{
 		if (Get(r.Player.Wallet, field) < amount) throw new ApiError(40010, "not enough " + field);
 		r.Player.Wallet[field] = Get(r.Player.Wallet, field) - amount;
-		r.Objects.Add(Wallet(r.Player));
 	}
 
 	private Item Owned(Request r, string key, int count)
@@ -443,10 +444,8 @@ public sealed class GameServerApi
 	private void AllData(Request r)
 	{
 		Player p = r.Player;
-		p.TakenOver = false;
 		r.Objects.Add(PlayStatus(p));
 		if (p.FirstName != null) r.Objects.Add(Name(p));
-		r.Objects.Add(Wallet(p));
 		foreach (string game in Games())
 		{
 			r.Objects.Add(GameStatus(p, game));
@@ -528,6 +527,7 @@ public sealed class GameServerApi
 	private void PlayScenario(Request r)
 	{
 		string[] t = Target(r.Str("target_key"));
+		if (!m_server.Resources().Exists(res => res.Key == "scenario." + t[0] + "." + t[2])) throw new ApiError(21010, "no scenario " + t[3]);
 		r.Player.Playing = t[3];
 		r.Result["command"] = PlayADV(t);
 	}
@@ -743,7 +743,6 @@ public sealed class GameServerApi
 		item.Count--;
 		r.Player.Wallet["work_point"] = Get(r.Player.Wallet, "work_point_max");
 		r.Objects.Add(ItemObject(r.Player, key));
-		r.Objects.Add(Wallet(r.Player));
 	}
 
 	private void SaleItem(Request r)
@@ -757,7 +756,6 @@ public sealed class GameServerApi
 		r.Player.Items[key].Count -= count;
 		r.Player.Wallet["coin"] = Get(r.Player.Wallet, "coin") + price * count;
 		r.Objects.Add(ItemObject(r.Player, key));
-		r.Objects.Add(Wallet(r.Player));
 	}
 
 	/// <summary>equip_avator_item and equip_avatar: an owned item at an equip index; "" takes it off.</summary>
@@ -913,11 +911,7 @@ public sealed class GameServerApi
 	private void CreateTakeoverKey(Request r)
 	{
 		Player p = r.Player;
-		using (SHA1 sha = SHA1.Create())
-		{
-			byte[] h = sha.ComputeHash(Encoding.UTF8.GetBytes(p.Pid + "/" + p.Tid + "/" + p.UpdateCount));
-			p.TakeoverKey = BitConverter.ToString(h, 0, 5).Replace("-", "").ToLowerInvariant();
-		}
+		p.TakeoverKey = Sha1(p.Pid + "/" + p.Tid + "/" + p.UpdateCount).Substring(0, 10);
 		p.TakeoverData = r.Str("takeover_data");
 		p.PlayerStatus = 1;
 		r.Result["takeover_key"] = p.TakeoverKey;
@@ -934,8 +928,8 @@ public sealed class GameServerApi
 		r.Objects.Add(PlayStatus(r.Player));
 	}
 
-	/// <summary>This phone takes the account of the key: its own new player goes, the account's next request elsewhere
-	/// answers 94000.</summary>
+	/// <summary>This phone takes the account of the key: its own new player goes, the old phone's next request answers
+	/// 94000.</summary>
 	private void ExecuteTakeover(Request r)
 	{
 		string key = r.Str("takeover_key");
@@ -945,7 +939,7 @@ public sealed class GameServerApi
 		if (from == r.Player) throw new ApiError(51010, "own take-over key");
 		from.TakeoverKey = null;
 		from.PlayerStatus = 0;
-		from.TakenOver = true;
+		from.Tid = r.Player.Tid;
 		m_state.Players.Remove(r.Player.Pid);
 		r.Result["success"] = 1;
 		r.Result["result_code"] = 8001;
