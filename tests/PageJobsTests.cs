@@ -192,6 +192,14 @@ until CollectionDetail 300
 	}
 
 	[Fact]
+	public void ASerialAnimationPlaysThenRunsItsCommand()
+	{
+		HostRun run = HostRun.Start("until Rule 300\nwait 20\n" +
+			"page playSerialAnimation(sceneChange(character_select,daisy),{avt_tops_001,3,eff_heart,anm_get_item})\nuntil BoyFriend 700\n");
+		AssertInOrder(run, "[scene] AnimetionRoom", "[texture] m_TextureItem", "[movie] play ", "[movie] end ", "[scene] BoyFriend");
+	}
+
+	[Fact]
 	public void MailOpensAndIsDeletedAfterItsConfirmation()
 	{
 		HostRun run = HostRun.Start(AtMyPage + @"

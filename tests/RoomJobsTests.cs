@@ -52,6 +52,16 @@ public class RoomJobsTests
 	}
 
 	[Fact]
+	public void ATapOnHisFacePlaysTouchFace()
+	{
+		// His head area spans canvas 520..760 x 300..560: screen x = canvas x - 280, y from the bottom = 1280 - canvas y.
+		HostRun run = HostRun.Start(Start + "page sceneChange(character_room,daisy,chr_sora)\nuntil Communication 900\nwait 120\ntap 360 850\nwait 10\n");
+		Assert.True(run.ExitCode == 0, run.ToString());
+		int face = run.Index("[log] HIT FACE");
+		Assert.True(face > run.Index("> tap") && run.Index("[log] # sound : vo_chr_sora_001 / motion : mtn_chr_sora_talk") > face, run.ToString());
+	}
+
+	[Fact]
 	public void MyRoomEquipsAndUnequipsClearsTheNewBadgeAndShowsTheClosetSize()
 	{
 		GameHost.Setup(true);

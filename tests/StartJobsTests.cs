@@ -114,12 +114,12 @@ public class StartJobsTests
 	}
 
 	[Fact]
-	public void ANameTheServerRefusesShowsItsErrorAndTheNamingPageStays()
+	public void ARefusedNameShowsItsErrorThenTheNextNameReachesThePrologueB()
 	{
-		HostRun run = Run(Naming + "page executionAPI(methods/init_player,first_name:Hanahanahana,second_name:Sato)\nwait 60");
-		InOrder(run, "[api] POST methods/init_player", "[popup] notice / 名前は1文字以上8文字以内で入力してください。");
-		Assert.False(run.Has("[api] POST methods/play_scenario"), run.ToString());
-		Assert.EndsWith("in scene NewName", run.Lines[run.Lines.Count - 1]);
+		HostRun run = Run(Naming + "page executionAPI(methods/init_player,first_name:Hanahanahana,second_name:Sato)\nwait 30\npopup 0\nwait 10\n" +
+			"page executionAPI(methods/init_player,first_name:Hana,second_name:Sato)\nuntil Adventure 300");
+		InOrder(run, "[api] POST methods/init_player", "[popup] notice / 名前は1文字以上8文字以内で入力してください。", "[popup] press 0",
+			"[api] POST methods/init_player", "target_key : prologescenario.B.daisy", "[scene] Adventure");
 	}
 
 	[Fact]

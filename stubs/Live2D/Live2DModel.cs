@@ -1,9 +1,11 @@
 // Stand-in for Live2D Cubism 2 SDK for Unity, the core (namespace live2d): the library switch (Live2D) and the model
 // (ALive2DModel, Live2DModelUnity). A model loads from its .moc bytes and keeps what the game gives it (textures,
-// matrix, render mode) and the parameter values its motions and pose set; nothing is drawn, so draw() does nothing and
-// no mesh point is ever transformed. The canvas size is not read from the binary .moc: it is the public default below.
+// matrix, render mode) and the parameter values its motions and pose set; nothing is drawn, so draw() does nothing.
+// A draw data's points are the numbers after its id in the .moc (the placeholder's "D_REF.PT_HEAD x0 y0 x1 y1 ...",
+// canvas pixels). The canvas size is not read from the binary .moc: it is the public default below.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 
@@ -23,6 +25,7 @@ namespace live2d
 		private readonly Dictionary<string, float> m_partsOpacity = new Dictionary<string, float>();
 		protected float m_canvasWidth;
 		protected float m_canvasHeight;
+		protected readonly List<float[]> m_points = new List<float[]>();
 
 		/// <summary>Parameter values as the motions last set them ("PARAM_ANGLE_X", "VISIBLE:PARTS_01" ...).</summary>
 		public IDictionary<string, float> Parameters { get { return m_params; } }
@@ -36,12 +39,7 @@ namespace live2d
 
 		public abstract int getDrawDataIndex(string id);
 
-		// Nothing is drawn, so no point of any draw data has been transformed.
-		public float[] getTransformedPoints(int drawDataIndex)
-		{
-			if (drawDataIndex < 0) throw new ArgumentOutOfRangeException("drawDataIndex");
-			return new float[0];
-		}
+		public float[] getTransformedPoints(int drawDataIndex) { return m_points[drawDataIndex]; }
 
 		public void update() { UpdateCount++; }
 		public void draw() { }
@@ -89,27 +87,36 @@ namespace live2d
 		public void setRenderMode(int mode) { m_renderMode = mode; }
 
 		// A draw data id is known when the .moc holds its name (ids are stored there as plain ASCII);
-		// known ids are numbered in the order they are first asked for.
+		// known ids are numbered in the order they are first asked for, with the numbers that follow them as their points.
 		public override int getDrawDataIndex(string id)
 		{
 			if (string.IsNullOrEmpty(id)) return -1;
 			int index;
 			if (m_drawDataIds.TryGetValue(id, out index)) return index;
-			if (!Contains(m_moc, Encoding.ASCII.GetBytes(id))) return -1;
+			int at = IndexOf(m_moc, Encoding.ASCII.GetBytes(id));
+			if (at < 0) return -1;
 			index = m_drawDataIds.Count;
 			m_drawDataIds[id] = index;
+			List<float> points = new List<float>();
+			float v;
+			foreach (string word in Encoding.ASCII.GetString(m_moc, at + id.Length, m_moc.Length - at - id.Length).Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+			{
+				if (!float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) break;
+				points.Add(v);
+			}
+			m_points.Add(points.ToArray());
 			return index;
 		}
 
-		private static bool Contains(byte[] data, byte[] pattern)
+		private static int IndexOf(byte[] data, byte[] pattern)
 		{
 			for (int i = 0; i + pattern.Length <= data.Length; i++)
 			{
 				int j = 0;
 				while (j < pattern.Length && data[i + j] == pattern[j]) j++;
-				if (j == pattern.Length) return true;
+				if (j == pattern.Length) return i;
 			}
-			return false;
+			return -1;
 		}
 	}
 }

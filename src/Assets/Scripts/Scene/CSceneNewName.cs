@@ -50,6 +50,8 @@ public class CSceneNewName : CSceneBase,CWebApiUserDataDelegate
 				{
 					m_UpdateState = eSCENE_UPDATE_STATE.SCENE_CHANGE;
 				}
+				else if(CWebApiCommand.Instance.CommandActionCheckOn())
+					CommandAction();	// 断られた名前の後も次のコマンドを受ける
 				break;
 			
 		case eSCENE_UPDATE_STATE.SCENE_CHANGE:

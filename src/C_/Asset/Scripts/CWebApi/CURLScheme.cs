@@ -179,6 +179,7 @@ public class CURLScheme
 				{
 					groups = new ArrayList();
 					data.m_ht["ArrayList"] = groups;
+					if( group.ContainsKey("ANIMATION_KEY") ) data.m_ht["ANIMATION_KEY"] = group["ANIMATION_KEY"];	// 連続再生は先頭のアニメーション
 				}
 				groups.Add(group);
 			}
