@@ -193,6 +193,10 @@ public static class GameHost
 				// Which phone runs the game (its id, as SystemInfo and the Android id report it); first in a script.
 				SystemInfo.deviceUniqueIdentifier = rest;
 				return true;
+			case "nobilling":
+				// A phone without Google Play billing (the store's init reports billing not supported); first in a script.
+				GoogleIAB.BillingSupported = false;
+				return true;
 			default:
 				return Fail("unknown script command " + cmd);
 		}

@@ -77,17 +77,21 @@ public class ShopJobsTests
 		Assert.Empty(GoogleIAB.Owned);
 	}
 
+	// A phone without Google Play billing: the store refuses a purchase; at the next one the shop's re-connect fails
+	// and the purchase says Google Play cannot be reached; so does a registered player's Title tap, after each re-connect.
 	[Fact]
-	public void WithoutBillingTheJewelShopSaysGooglePlayCannotBeReached()
+	public void WithoutBillingPurchasesAndTheTitleSayGooglePlayCannotBeReached()
 	{
-		GoogleIAB.Reset();
-		GoogleIAB.BillingSupported = false;
-		GameHost.Setup(true);
-		Assert.True(GameHost.Run(ToJewelShop.Concat(new[] { "page buyAddon(" + Addon + ",JWS_001)", "wait 15" })));
-		Assert.Equal(2, Count("[billing] init (no key) -> not supported"));		// the shop tried once more
-		Assert.Equal(1, Count("[popup] confirm / GooglePlayにアクセスできません。"));
-		Assert.Equal(0, Count("[billing] purchaseProduct"));
-		GoogleIAB.Reset();
+		string buy = "\npage buyAddon(" + Addon + ",JWS_001)\nwait 15";
+		HostRun shop = HostRun.Start("nobilling\n" + string.Join("\n", ToJewelShop) + buy + "\npopup 0\nwait 5" + buy);
+		HostRun title = HostRun.Start("nobilling\nuntil Title 900\nwait 30\ntap\nwait 30\npopup 0\nwait 5", false);
+		Assert.True(shop.ExitCode == 0 && title.ExitCode == 0, shop + "\n" + title);
+		const string noPlay = "[popup] confirm / GooglePlayにアクセスできません。";
+		int unpaid = shop.Index("-> unpaid (Billing service unavailable"), refused = shop.Index("[popup] notice / 購入できませんでした。");
+		Assert.True(unpaid > 0 && refused > unpaid && shop.Index(noPlay) > refused, shop.ToString());
+		const string init = "[billing] init (no key) -> not supported";
+		Assert.Equal(new[] { 2, 1, 0 }, new[] { init, "[billing] purchaseProduct", "buy_set_jewel" }.Select(t => shop.Lines.Count(l => l.Contains(t))));
+		Assert.Equal(new[] { 2, 2 }, new[] { init, noPlay }.Select(t => title.Lines.Count(l => l.Contains(t))));
 	}
 
 	// The app dies in the frame its receipt reached the server, before it read the answer: the Title sends the kept

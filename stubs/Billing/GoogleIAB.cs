@@ -1,9 +1,9 @@
-// Stand-in for Prime31's Google In-App Billing plug-in (GoogleIAB, GooglePurchase): the Play store's billing service.
-// It answers unpaid: a purchase fails unless a test has set TestPaysNextPurchase, and only a paid purchase makes an
-// owned item. It keeps the owned purchases (what queryInventory reports, until consumed). As the store works
-// asynchronously, the answer to each call reaches the game through the event Answered at the end of the frame in which
-// the call was made (Engine.Ticked); the game's GoogleIABEventListener subscribes to it. Each call prints
-// "[billing] <call> <arg>", with the outcome where there is one.
+// Stand-in for Prime31's Google In-App Billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo): the
+// Play store's billing service. It answers unpaid: a purchase fails unless a test has set TestPaysNextPurchase, and only
+// a paid purchase makes an owned item. It keeps the owned purchases (what queryInventory reports, until consumed). As the
+// store works asynchronously, the answer to each call reaches the game through the events of GoogleIABManager at the end
+// of the frame in which the call was made (Engine.Ticked); the game's GoogleIABEventListener subscribes to them. Each
+// call prints "[billing] <call> <arg>", with the outcome where there is one.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -28,34 +28,82 @@ public class GooglePurchase
 	public override string ToString() { return productId + " " + orderId + " " + purchaseState; }
 }
 
-/// <summary>What the store answered to one call.</summary>
-public sealed class GoogleIABResult
+// Prime31's GoogleIABManager: the plug-in's answers, as its static events (only those the game subscribes to).
+public static class GoogleIABManager
 {
-	public string Call;
-	/// <summary>The sku (or the skus joined by ',') the call was about.</summary>
-	public string Argument;
-	public bool Success;
-	public string Error;
-	/// <summary>The billing response code: 0 when it succeeded (-1005 the user cancelled, 3 billing unavailable,
-	/// 4 item unavailable, 7 item already owned, 8 item not owned).</summary>
-	public int Response;
-	/// <summary>The purchase made or consumed.</summary>
-	public GooglePurchase Purchase;
-	/// <summary>The owned purchases a query reports.</summary>
-	public List<GooglePurchase> Purchases = new List<GooglePurchase>();
+	public static event Action billingSupportedEvent;
+	public static event Action<string> billingNotSupportedEvent;
+	public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
+	public static event Action<string> queryInventoryFailedEvent;
+	public static event Action<GooglePurchase> purchaseSucceededEvent;
+	public static event Action<string> purchaseFailedEvent;
+	public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
+	public static event Action<string> consumePurchaseFailedEvent;
 
-	public override string ToString() { return Call + " " + Argument + (Success ? " ok" : " failed: " + Error); }
+	private static readonly List<Action> s_due = new List<Action>();
+
+	// Each answer is raised at the end of the frame in which its call was made; error null: the call succeeded.
+	internal static void Init(string error)
+	{
+		Later(() =>
+		{
+			if (error != null) Raise(billingNotSupportedEvent, error);
+			else if (billingSupportedEvent != null) billingSupportedEvent();
+		});
+	}
+
+	internal static void Query(List<GooglePurchase> owned, string error)
+	{
+		Later(() =>
+		{
+			if (error != null) Raise(queryInventoryFailedEvent, error);
+			else if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(owned, new List<GoogleSkuInfo>());
+		});
+	}
+
+	internal static void Purchase(GooglePurchase p, string error)
+	{
+		Later(() => { if (error != null) Raise(purchaseFailedEvent, error); else Raise(purchaseSucceededEvent, p); });
+	}
+
+	internal static void Consume(GooglePurchase p, string error)
+	{
+		Later(() => { if (error != null) Raise(consumePurchaseFailedEvent, error); else Raise(consumePurchaseSucceededEvent, p); });
+	}
+
+	/// <summary>Forgets the answers still due (a new connection, or a test's reset).</summary>
+	internal static void Forget() { s_due.Clear(); }
+
+	private static void Raise<T>(Action<T> e, T arg) { if (e != null) e(arg); }
+
+	private static void Later(Action answer)
+	{
+		s_due.Add(answer);
+		Engine.Ticked -= Deliver;		// Engine.Reset forgets the handler: add it once again
+		Engine.Ticked += Deliver;
+	}
+
+	private static void Deliver()
+	{
+		Engine.Ticked -= Deliver;
+		Action[] due = s_due.ToArray();
+		s_due.Clear();
+		foreach (Action a in due) a();
+	}
 }
+
+// Prime31's GoogleSkuInfo: the store's details of a sku (the game reads none of them).
+public class GoogleSkuInfo { }
 
 public static class GoogleIAB
 {
 	/// <summary>Only a test sets this: the next purchaseProduct is paid (then it turns false again).</summary>
 	public static bool TestPaysNextPurchase;
-	/// <summary>What areSubscriptionsSupported answers.</summary>
-	public static bool SubscriptionsSupported = true;
 	/// <summary>Whether init finds billing supported on this phone.</summary>
 	public static bool BillingSupported = true;
 	public static string PackageName = "com.chip.daisy";
+	// A failure's text is IabHelper's IabResult message: "<message> (response: <code>:<description>)".
+	private const string Unavailable = "Billing service unavailable on device. (response: 3:Billing Unavailable)";
 
 	private static readonly List<GooglePurchase> s_owned = new List<GooglePurchase>();
 	private static int s_orders;
@@ -69,30 +117,25 @@ public static class GoogleIAB
 	/// <summary>Purchases paid and not yet consumed.</summary>
 	public static IList<GooglePurchase> Owned { get { return s_owned.AsReadOnly(); } }
 
-	/// <summary>The answer to each call, sent at the end of the frame in which the call was made.</summary>
-	public static event Action<GoogleIABResult> Answered;
-	private static readonly List<GoogleIABResult> s_answers = new List<GoogleIABResult>();
-
 	/// <summary>Forgets everything: a fresh store account (for tests).</summary>
 	public static void Reset()
 	{
 		TestPaysNextPurchase = false;
-		SubscriptionsSupported = true;
 		BillingSupported = true;
 		s_owned.Clear();
 		PublicKey = null;
 		Bound = false;
 		AutoVerifySignatures = false;
 		LoggingEnabled = false;
-		s_answers.Clear();
+		GoogleIABManager.Forget();
 	}
 
 	public static void init(string publicKey)
 	{
 		PublicKey = publicKey;
 		Bound = BillingSupported;
-		s_answers.Clear();		// a new connection: answers still due to the last one are lost
-		Answer(Result("init", publicKey, BillingSupported ? 0 : 3, "Billing service unavailable on device."));
+		GoogleIABManager.Forget();		// a new connection: answers still due to the last one are lost
+		GoogleIABManager.Init(Bound ? null : Unavailable);
 		Engine.Print("billing", "init " + (string.IsNullOrEmpty(publicKey) ? "(no key)" : publicKey) + (Bound ? "" : " -> not supported"));
 	}
 
@@ -108,75 +151,50 @@ public static class GoogleIAB
 		Engine.Print("billing", "enableLogging " + shouldEnable);
 	}
 
-	public static bool areSubscriptionsSupported() { return SubscriptionsSupported; }
+	/// <summary>False while billing is not set up (this phone's store supports subscriptions once it is).</summary>
+	public static bool areSubscriptionsSupported() { return Bound; }
 
 	public static void queryInventory(string[] skus)
 	{
 		string arg = skus == null ? "" : string.Join(",", skus);
-		GoogleIABResult r = Result("queryInventory", arg, Bound ? 0 : 3, "Billing service not bound.");
-		if (r.Success)
-			foreach (GooglePurchase p in s_owned)
-				if (skus == null || Array.IndexOf(skus, p.productId) >= 0) r.Purchases.Add(p);
-		Answer(r);
-		Engine.Print("billing", "queryInventory " + arg + (r.Success ? " -> " + r.Purchases.Count + " owned" : " -> failed"));
+		List<GooglePurchase> owned = new List<GooglePurchase>();
+		foreach (GooglePurchase p in s_owned)
+			if (skus == null || Array.IndexOf(skus, p.productId) >= 0) owned.Add(p);
+		GoogleIABManager.Query(owned, Bound ? null : Unavailable);
+		Engine.Print("billing", "queryInventory " + arg + (Bound ? " -> " + owned.Count + " owned" : " -> failed"));
 	}
 
 	public static void purchaseProduct(string sku)
 	{
-		GoogleIABResult r;
-		if (!Bound) r = Result("purchaseProduct", sku, 3, "Billing service not bound.");
-		else if (string.IsNullOrEmpty(sku)) r = Result("purchaseProduct", sku, 4, "Item unavailable.");
-		else if (FindOwned(sku) != null) r = Result("purchaseProduct", sku, 7, "Item Already Owned.");
-		else r = Result("purchaseProduct", sku, TestPaysNextPurchase ? 0 : -1005, "User canceled.");
-		if (r.Success)
+		string error = null;
+		if (!Bound) error = Unavailable;
+		else if (string.IsNullOrEmpty(sku)) error = "Unable to buy item (response: 4:Item unavailable)";
+		else if (FindOwned(sku) != null) error = "Unable to buy item (response: 7:Item Already Owned)";
+		else if (!TestPaysNextPurchase) error = "User canceled. (response: -1005:User cancelled)";
+		GooglePurchase p = null;
+		if (error == null)
 		{
 			TestPaysNextPurchase = false;
-			r.Purchase = MakePurchase(sku);
-			s_owned.Add(r.Purchase);
+			p = MakePurchase(sku);
+			s_owned.Add(p);
 		}
-		Answer(r);
-		Engine.Print("billing", "purchaseProduct " + sku + (r.Success ? " -> paid " + r.Purchase.orderId : " -> unpaid (" + r.Error + ")"));
+		GoogleIABManager.Purchase(p, error);
+		Engine.Print("billing", "purchaseProduct " + sku + (error == null ? " -> paid " + p.orderId : " -> unpaid (" + error + ")"));
 	}
 
 	public static void consumeProduct(string sku)
 	{
 		GooglePurchase owned = FindOwned(sku);
-		GoogleIABResult r = !Bound ? Result("consumeProduct", sku, 3, "Billing service not bound.") : Result("consumeProduct", sku, owned == null ? 8 : 0, "Item not owned.");
-		if (r.Success)
-		{
-			s_owned.Remove(owned);
-			r.Purchase = owned;
-		}
-		Answer(r);
-		Engine.Print("billing", "consumeProduct " + sku + (r.Success ? " -> consumed" : " -> failed (" + r.Error + ")"));
+		string error = !Bound ? Unavailable : owned == null ? "Error consuming sku " + sku + " (response: 8:Item not owned)" : null;
+		if (error == null) s_owned.Remove(owned);
+		GoogleIABManager.Consume(owned, error);
+		Engine.Print("billing", "consumeProduct " + sku + (error == null ? " -> consumed" : " -> failed (" + error + ")"));
 	}
 
 	public static void unbindService()
 	{
 		Bound = false;
 		Engine.Print("billing", "unbindService");
-	}
-
-	// The error text is kept only when the response is not 0.
-	private static GoogleIABResult Result(string call, string arg, int response, string error)
-	{
-		return new GoogleIABResult { Call = call, Argument = arg, Response = response, Success = response == 0, Error = response == 0 ? null : error };
-	}
-
-	private static void Answer(GoogleIABResult r)
-	{
-		s_answers.Add(r);
-		Engine.Ticked -= Deliver;		// Engine.Reset forgets the handler: add it once again
-		Engine.Ticked += Deliver;
-	}
-
-	private static void Deliver()
-	{
-		Engine.Ticked -= Deliver;
-		GoogleIABResult[] answers = s_answers.ToArray();
-		s_answers.Clear();
-		if (Answered != null)
-			foreach (GoogleIABResult r in answers) Answered(r);
 	}
 
 	private static GooglePurchase FindOwned(string sku)

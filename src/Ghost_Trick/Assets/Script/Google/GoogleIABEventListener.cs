@@ -2,15 +2,13 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 課金プラグイン(GoogleIAB)の結果受信
+/// 課金プラグイン(GoogleIAB)の結果受信(GoogleIABManagerのイベント)
 /// 結果はStatusType等に保持し、CAddOnが毎フレーム参照する
 /// </summary>
 public class GoogleIABEventListener : MonoBehaviour
 {
 	public enum IAB_SPSTATE { OK, READY, RETRY, INIT_START, INIT_SUCCESS, SETUP_FAIL, UNSUPPORTED, IABH_INIT_ERROR, IAB_NO_INITIALIZE }
 	public enum Status_Type { NONE, PURCHASE_OK, PURCHASE_FAILED, RESTORE_OK, RESTORE_FAILED, CONSUME_OK, CONSUME_FAILED }
-
-	const int BILLING_UNAVAILABLE = 3;						// 端末が課金に対応していない
 
 	private static GoogleIABEventListener instance;
 	public static GoogleIABEventListener Instance
@@ -33,12 +31,26 @@ public class GoogleIABEventListener : MonoBehaviour
 
 	void OnEnable()
 	{
-		GoogleIAB.Answered += OnAnswered;
+		GoogleIABManager.billingSupportedEvent += billingSupportedEvent;
+		GoogleIABManager.billingNotSupportedEvent += billingNotSupportedEvent;
+		GoogleIABManager.queryInventorySucceededEvent += queryInventorySucceededEvent;
+		GoogleIABManager.queryInventoryFailedEvent += queryInventoryFailedEvent;
+		GoogleIABManager.purchaseSucceededEvent += purchaseSucceededEvent;
+		GoogleIABManager.purchaseFailedEvent += purchaseFailedEvent;
+		GoogleIABManager.consumePurchaseSucceededEvent += consumePurchaseSucceededEvent;
+		GoogleIABManager.consumePurchaseFailedEvent += consumePurchaseFailedEvent;
 	}
 
 	void OnDisable()
 	{
-		GoogleIAB.Answered -= OnAnswered;
+		GoogleIABManager.billingSupportedEvent -= billingSupportedEvent;
+		GoogleIABManager.billingNotSupportedEvent -= billingNotSupportedEvent;
+		GoogleIABManager.queryInventorySucceededEvent -= queryInventorySucceededEvent;
+		GoogleIABManager.queryInventoryFailedEvent -= queryInventoryFailedEvent;
+		GoogleIABManager.purchaseSucceededEvent -= purchaseSucceededEvent;
+		GoogleIABManager.purchaseFailedEvent -= purchaseFailedEvent;
+		GoogleIABManager.consumePurchaseSucceededEvent -= consumePurchaseSucceededEvent;
+		GoogleIABManager.consumePurchaseFailedEvent -= consumePurchaseFailedEvent;
 	}
 
 	/// <summary>
@@ -53,55 +65,64 @@ public class GoogleIABEventListener : MonoBehaviour
 		m_purchases = new List<GooglePurchase>();
 	}
 
-	// CAddOnがリストを参照したまま使うので、リストは書き換えずに作り直す
-	void OnAnswered( GoogleIABResult _result )
+	void billingSupportedEvent()
 	{
-		switch( _result.Call ) {
-		case "init":
-			if( _result.Success ) {
-				m_iabsupport = IAB_SPSTATE.OK;
-			} else if( m_iabsupport == IAB_SPSTATE.SETUP_FAIL || m_iabsupport == IAB_SPSTATE.UNSUPPORTED ) {
-				m_iabsupport = IAB_SPSTATE.IABH_INIT_ERROR;		// ショップの再接続(ReInit)も失敗した
-			} else if( _result.Response == BILLING_UNAVAILABLE ) {
-				m_iabsupport = IAB_SPSTATE.UNSUPPORTED;
-			} else {
-				m_iabsupport = IAB_SPSTATE.SETUP_FAIL;
-			}
-			break;
+		m_iabsupport = IAB_SPSTATE.OK;
+	}
 
-		case "purchaseProduct":
-			if( _result.Success ) {
-				m_game_api_receiptdata = Receipt( _result.Purchase );
-				SetPurchases( new List<GooglePurchase>{ _result.Purchase } );
-				StatusType = Status_Type.PURCHASE_OK;
-			} else {
-				m_error = _result.Argument + ":" + _result.Response + ":" + _result.Error;		// CAddOn.onFailedがエラーコードを取り出す
-				StatusType = Status_Type.PURCHASE_FAILED;
-			}
-			break;
-
-		case "queryInventory":
-			if( _result.Success ) {
-				SetPurchases( _result.Purchases );
-				StatusType = Status_Type.RESTORE_OK;
-			} else {
-				m_error = _result.Error;
-				StatusType = Status_Type.RESTORE_FAILED;
-			}
-			break;
-
-		case "consumeProduct":
-			if( _result.Success ) {
-				List<GooglePurchase> rest = new List<GooglePurchase>( m_purchases );
-				rest.RemoveAll( p => p.productId == _result.Purchase.productId );
-				SetPurchases( rest );
-				StatusType = Status_Type.CONSUME_OK;
-			} else {
-				m_error = _result.Error;
-				StatusType = Status_Type.CONSUME_FAILED;
-			}
-			break;
+	void billingNotSupportedEvent( string _error )
+	{
+		if( m_iabsupport == IAB_SPSTATE.SETUP_FAIL || m_iabsupport == IAB_SPSTATE.UNSUPPORTED ) {
+			m_iabsupport = IAB_SPSTATE.IABH_INIT_ERROR;		// ショップの再接続(ReInit)も失敗した
+		} else {
+			m_iabsupport = IAB_SPSTATE.RETRY;				// タイトルがGoogleアカウントの登録を促して再接続する
 		}
+	}
+
+	// CAddOnがリストを参照したまま使うので、リストは書き換えずに作り直す
+	void queryInventorySucceededEvent( List<GooglePurchase> _purchases, List<GoogleSkuInfo> _skus )
+	{
+		SetPurchases( _purchases );
+		StatusType = Status_Type.RESTORE_OK;
+	}
+
+	void queryInventoryFailedEvent( string _error )
+	{
+		Failed( _error, Status_Type.RESTORE_FAILED );
+	}
+
+	void purchaseSucceededEvent( GooglePurchase _purchase )
+	{
+		m_game_api_receiptdata = Receipt( _purchase );
+		SetPurchases( new List<GooglePurchase>{ _purchase } );
+		StatusType = Status_Type.PURCHASE_OK;
+	}
+
+	void purchaseFailedEvent( string _error )
+	{
+		Failed( _error, Status_Type.PURCHASE_FAILED );		// CAddOn.onFailedがエラーコードを取り出す "... (response: コード:説明)"
+	}
+
+	void consumePurchaseSucceededEvent( GooglePurchase _purchase )
+	{
+		List<GooglePurchase> rest = new List<GooglePurchase>( m_purchases );
+		rest.RemoveAll( p => p.productId == _purchase.productId );
+		SetPurchases( rest );
+		StatusType = Status_Type.CONSUME_OK;
+	}
+
+	void consumePurchaseFailedEvent( string _error )
+	{
+		Failed( _error, Status_Type.CONSUME_FAILED );
+	}
+
+	void Failed( string _error, Status_Type _type )
+	{
+		if( m_iabsupport == IAB_SPSTATE.RETRY ) {
+			m_iabsupport = IAB_SPSTATE.UNSUPPORTED;		// 課金が使えないと答えた: ショップは次の購入の前に再接続する
+		}
+		m_error = _error;
+		StatusType = _type;
 	}
 
 	void SetPurchases( List<GooglePurchase> _purchases )
