@@ -94,8 +94,8 @@ public class CLive2DManager_ADV : CLive2DManager
         int time = 0;
         float alpha = 1.0f;
         float endAlpha = 1.0f;
-        float scale = -99999f;
-        int posY = -99999;
+        float scale = -10000f;
+        int posY = -10000;
 
         if ((temp = HashTableCheck(_hash, "name")) != null) { name = temp; }
         if ((temp = HashTableCheck(_hash, "filename")) != null) { filename = temp; }
@@ -677,7 +677,7 @@ public class CLive2DManager_CMN : CLive2DManager
                 }
             }
             else {
-                index = _level - 1;
+                index = Mathf.Min(_level - 1, m_motion_list[_type].Count / 2 - 1);
             }
             sound_key = (string)m_motion_list[_type][index * 2 + 0];
             motion_key = (string)m_motion_list[_type][index * 2 + 1];  
