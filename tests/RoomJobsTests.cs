@@ -32,13 +32,17 @@ public class RoomJobsTests
 	public void HisRoomDownloadsWhatChangedShowsTheLoveLevelAndATalkPlaysTheDaysMotion()
 	{
 		GameHost.Setup(true);
-		Assert.True(GameHost.Run((Start + "page sceneChange(character_room,daisy,chr_sora)\nuntil Loading 300").Split('\n')));
-		// A talk of his changes on the server after the first downloads: entering his room fetches it.
 		string talk = Path.Combine(GameHost.Server.DataFolder, "resources/room_communication.daisy.chr_sora.TALK_1.1/header.json");
 		DateTime time = File.GetLastWriteTimeUtc(talk);
-		File.SetLastWriteTimeUtc(talk, DateTime.UtcNow.AddMinutes(2));
-		try { Assert.True(GameHost.RunScript(new[] { "until Communication 600", "wait 120", "press TalkOpen", "wait 20", "press Talk1", "wait 10" })); }
-		finally { File.SetLastWriteTimeUtc(talk, time); }
+		try
+		{
+			// The server's day is a day on from the phone's: a talk's hours are on the server's day.
+			Assert.True(GameHost.Run(("clock 1470\n" + Start + "page sceneChange(character_room,daisy,chr_sora)\nuntil Loading 300").Split('\n')));
+			// A talk of his changes on the server after the first downloads: entering his room fetches it.
+			File.SetLastWriteTimeUtc(talk, DateTime.UtcNow.AddMinutes(2));
+			Assert.True(GameHost.RunScript(new[] { "until Communication 600", "wait 120", "press TalkOpen", "wait 20", "press Talk1", "wait 10" }));
+		}
+		finally { File.SetLastWriteTimeUtc(talk, time); GameHost.Server.ClockOffset = TimeSpan.Zero; }
 
 		Assert.True(Line("[download] res/room_communication.daisy.chr_sora.TALK_1.1/") > Line("[api] POST methods/enter_character_room"));
 		// Love 0 of levels 100, 300, 600: level 1, 100 to the next.

@@ -280,7 +280,7 @@ public class CTimeManager : MonoBehaviour
 				, recoverRemains.Seconds);
 		}
 		for (; ; ) {
-			if (recoverRemains < m_recoveryTime) {
+			if (m_recoveryTime <= TimeSpan.Zero || recoverRemains < m_recoveryTime) {
 				break;
 			}
 			else {
@@ -312,19 +312,19 @@ public class CTimeManager : MonoBehaviour
 	{
 		DateTime nowTime = UpdateNowTime ();
 
-		DateTime beginTime = DateTime.ParseExact( _begin_time, "HHmmss", null );
+		DateTime beginTime = nowTime.Date + DateTime.ParseExact( _begin_time, "HHmmss", null ).TimeOfDay;
 		DateTime endTime;
 		if( _end_time == "240000")
 		{
-			endTime = DateTime.ParseExact( "000000", "HHmmss", null );
+			endTime = nowTime.Date + DateTime.ParseExact( "000000", "HHmmss", null ).TimeOfDay;
 			endTime = endTime.AddDays(1);
 		}
 		else
 		{
-			endTime = DateTime.ParseExact( _end_time, "HHmmss", null );
+			endTime = nowTime.Date + DateTime.ParseExact( _end_time, "HHmmss", null ).TimeOfDay;
 			if(endTime <= beginTime)
 			{
-				DateTime zeroTime = DateTime.ParseExact( "000000", "HHmmss", null );
+				DateTime zeroTime = nowTime.Date + DateTime.ParseExact( "000000", "HHmmss", null ).TimeOfDay;
 				if(  zeroTime <= nowTime && nowTime < endTime )
 				{
 					return true;
