@@ -157,6 +157,11 @@ public class CSceneItemDetail : CSceneBase, CWebApiUserDataDelegate
 				// 投げ待ち
 				m_UpdateState = eSCENE_UPDATE_STATE.FADE_WAIT;
 			}
+			else
+			{
+				// 取得に失敗してもシーンは続行する
+				m_UpdateState = eSCENE_UPDATE_STATE.FADE_WAIT;
+			}
 			break;
 		}
 	}
