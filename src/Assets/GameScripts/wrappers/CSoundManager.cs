@@ -698,7 +698,7 @@ public class CSoundManager : MonoBehaviour
 	{
 		for(int i = 0 ; i < COMMON_BGM_FILENAME.Length ; i++)
 		{
-			m_AudioClipListCommonBGM[i] = null;
+			m_AudioClipListCommonBGM[i] = new CSoundObject();
 		}
 	}
 	/// <summary>
@@ -716,7 +716,7 @@ public class CSoundManager : MonoBehaviour
 	{
 		for(int i = 0 ; i < COMMON_SE_FILENAME.Length ; i++)
 		{
-			m_AudioClipListCommonSE[i] = null;
+			m_AudioClipListCommonSE[i] = new CSoundObject();
 		}
 	}
 	/// <summary>
@@ -734,7 +734,7 @@ public class CSoundManager : MonoBehaviour
 	{
 		for(int i = 0 ; i < COMMON_VOICE_FILENAME.Length ; i++)
 		{
-			m_AudioClipListCommonVOICE[i] = null;
+			m_AudioClipListCommonVOICE[i] = new CSoundObject();
 		}
 	}
 	/// <summary>
