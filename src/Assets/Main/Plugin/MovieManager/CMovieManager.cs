@@ -216,6 +216,7 @@ public class CMovieManager : MonoBehaviour
 				m_Crypto_flg = false;
 			}
 			m_movieTexture = null;
+			m_StartFlag = false;
 			
 		}
 	}
