@@ -303,7 +303,7 @@ public class CCharaFace : CScriptTransform
 			int _time, _index;
 			_SetSpriteName(ref m_Pattern_Mouth, _facename, "mouthData", cnt, out _time, out _index);
 			yield return new WaitForSeconds((float)_time / 1000);
-			cnt = (cnt + 1) % _index;
+			cnt = _index == 5000 ? 0 : (cnt + 1) % _index;
 		} while (cnt != 0);
 	}
 	
@@ -372,7 +372,10 @@ public class CCharaFace : CScriptTransform
 		{
 			int _time, _index;
 			_SetSpriteName(ref m_Pattern_Mouth, m_facename, "mouthData", 0, out _time, out _index);
-			_SetSpriteName(ref m_Pattern_Mouth, m_facename, "mouthData", _index - 1, out _time, out _index);
+			if(_index != 5000)
+			{
+				_SetSpriteName(ref m_Pattern_Mouth, m_facename, "mouthData", _index - 1, out _time, out _index);
+			}
 		}
 	}
 	
