@@ -68,7 +68,7 @@ public class CHistory : MonoBehaviour
 		int space = 0;
 		if(lineMax >= 4)
 		{
-			lineMax = 0;
+			lineMax = 4;
 		}
 		text.height = 46 * lineMax;
 		space = (4-lineMax) * 20;
@@ -104,7 +104,7 @@ public class CHistory : MonoBehaviour
 		int space = 0;
 		if(lineMax >= 4)
 		{
-			lineMax = 0;
+			lineMax = 4;
 		}
 		text.height = 46 * lineMax;
 		space = (4-lineMax) * 20;
