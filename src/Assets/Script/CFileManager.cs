@@ -153,12 +153,12 @@ public class CFileManager : MonoBehaviour
 
 	public static bool DeleteFolder( string _p )
 	{
-		return Delete(_p, FOLDER_PATH_DIR);
+		return DeleteFolder(_p, FOLDER_PATH_DIR);
 	}
 	public static bool DeleteFolder( string _p, string _fl_path )
 	{
 		string _path = CFileManager.GetPath(TYPE_PATH.TYPE_OTHER) + "/" + _fl_path + "/" + _p;
-		DeleteExe(_path);
+		DeleteFolderExe(_path);
 
 		return true;
 	}

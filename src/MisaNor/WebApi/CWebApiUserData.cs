@@ -1234,7 +1234,7 @@ public class CWebApiUserData : MonoBehaviour, CDownloadDelegate
 										int iRevisiton2_2 = CWebApi.Instance.ResourceRevisionCheck(str_key, n_rev, (string)(w_object["resource_type"]));
 										if (iRevisiton2_2 == 0 && System.Array.TrueForAll(str_key.Split('.'), IsPathSegment))
 										{
-											string[] files = CFileManager.GetFiles(str_key.Replace('.', '/'), CFileManager.TYPE_PATH.TYPE_OTHER);
+											string[] files = CFileManager.GetFiles(CFileManager.GetPath(str_key.Replace('.', '/')), CFileManager.TYPE_PATH.TYPE_OTHER);
 											if (files != null)
 											{
 												for (int j = 0; j < files.Length; j++)
