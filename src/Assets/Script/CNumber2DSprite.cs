@@ -6,8 +6,8 @@ public class CNumber2DSprite : CNumber
 
     protected override void SetData(Transform _t, char _value)
     {
-        int index = int.Parse(_value.ToString());
-        _t.GetComponent<UI2DSprite>().sprite2D = m_SpriteList[index];
+        int index;
+        _t.GetComponent<UI2DSprite>().sprite2D = int.TryParse(_value.ToString(), out index) ? m_SpriteList[index] : null;
     }
 
     protected override Vector2 GetSize(Transform _t)
