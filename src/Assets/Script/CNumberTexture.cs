@@ -60,9 +60,16 @@ public class CNumberTexture : CNumber {
     //  数字を設定
     protected override void SetData(Transform _t, char _value)
     {
-        int number = int.Parse(_value.ToString());
-
         UITexture texture = _t.GetComponent<UITexture>();
+        //  数字以外（カンマ・マイナス）は表示しない
+        if (_value < '0' || _value > '9')
+        {
+            texture.enabled = false;
+            return;
+        }
+        texture.enabled = true;
+        int number = _value - '0';
+
         //  テクスチャから割り当てられる？
         int texture_num_x = (int)(m_TextureSize.x / m_SpriteSize.x);
 
