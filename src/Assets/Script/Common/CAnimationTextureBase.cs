@@ -170,7 +170,7 @@ public class CAnimationTextureBase : CAnimationBase {
         int yoko = m_ImageData.uv_w / m_EffectData.uv_w;
         int tate = m_ImageData.uv_h / m_EffectData.uv_h;
         int x = _index % yoko;
-        int y = (tate-1 - _index) / yoko;
+        int y = (tate-1) - _index / yoko;
 
         uv.x = (float)(m_EffectData.uv_w * x)  / (float)m_ImageData.uv_w;
         uv.y = (float)(m_EffectData.uv_h * y)  / (float)m_ImageData.uv_h;
