@@ -449,7 +449,7 @@ public class CSceneMyPage : CSceneBase, CWebApiUserDataDelegate
 				{
 					CSaveLoadManager.Save("text_info",(int)eTEXT_INFO_STATE.TEXT_INFO_FINISHED);
 
-					if(dataResult["information_list"] == null)
+					if(dataResult["information_list"] == null || ((ArrayList)dataResult["information_list"]).Count == 0)
 					{
 						m_UpdateState = eSCENEMYPAGE_UPDATE_STATE.COMMAND_CHECK;
 						CWebView.Instance.IsCommandLock = false;	//コマンドロック解除
