@@ -134,6 +134,10 @@ public class CDownloadList : MonoBehaviour
 	{
 		Debug.Log (_pash+_fname);
 		byte[] tmpData = CFileManager.Load(_pash+_fname,false,true);
+		if(tmpData==null){
+			Debug.Log("LoadErrer!");
+			return;
+		}
 		CDownloadListObject.sListStruct[] tmpStruct = CDownloadListObject.ToStructs(tmpData);
 		m_DLTempData = CDownloadListObject.GetDictionary(tmpStruct,ref m_DLTempDataAllSize);
 	}
