@@ -822,7 +822,7 @@ public class CWebApiCommandRunner {
 			string[] _splitStr = _tmpStr[1].Split('&');
 			string[] _iStr = _splitStr[1].Split('=');
 			result = "ShopItemDetail";
-			_manager.setSceneData("KEY_SHOPROOM_DETAILCALL_ITEM_KEY",_iStr);
+			_manager.setSceneData("KEY_SHOPROOM_DETAILCALL_ITEM_KEY",_iStr[1]);
 			break;
 		case "shop_currency":
 			SetAdventureData(_manager);
