@@ -25,6 +25,8 @@ public class CJson {
     {
         string r = _s;
         r = r.Replace("\\", "\\\\");
+        r = r.Replace("\"", "\\\"");
+        r = r.Replace("\r", "\\r");
         r = r.Replace("\t", "\\t");
         r = r.Replace("\n", "\\n");
         r = r.Replace("/", "\\/");
@@ -131,6 +133,10 @@ public class CJson {
                         }
                     }
                     ss += "]";
+                }
+                else
+                {
+                    ss += "\"" + key0.Key.ToString() + "\":" + "\"" + get_json_string(key0.Value.ToString()) + "\"";
                 }
             }
             else
