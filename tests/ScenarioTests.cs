@@ -39,7 +39,7 @@ public class ScenarioTests
 		Assert.Equal("story.chr01.1", ht["TARGET_KEY"]);
 		Assert.Equal("sc01", ht["SCENARIO_KEY"]);
 		Assert.Equal("chr01", ht["CHARACTER_KEY"]);
-		Assert.Equal("one<br>two\\n\\n\\n", ht["TEXT"]);	// the parser turns "\\n" back into newlines
+		Assert.Equal("one<br>two\n\n\n", ht["TEXT"]);
 		Assert.Equal(new ArrayList { "BG(name=bg,filename=bg01,time=500)" }, ht["COMMAND_BG"]);
 		Assert.Equal(new ArrayList { "one\ntwo" }, ht["HISTORY_TEXT"]);
 		Assert.Null(CAdventureSaveLoadManager.load("chr01", false));

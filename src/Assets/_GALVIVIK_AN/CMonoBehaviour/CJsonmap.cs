@@ -12,6 +12,13 @@ public class CJsonmap {
         return ht;
     }
 
+    static bool is_escaped(string s, int i)
+    {
+        int n = 0;
+        while (i - n - 1 >= 0 && s[i - n - 1] == '\\') { n++; }
+        return n % 2 == 1;
+    }
+
     static Hashtable getData_sai(string scheme)
     {
         int first = scheme.IndexOf("{");
@@ -82,7 +89,7 @@ public class CJsonmap {
         for (i = 0; i < com.Length; i++ )
         {
             char c = com[i];
-            if(c == '\"')
+            if(c == '\"' && !is_escaped(com, i))
             {
                 if(use_code_flug >0)
                 {
@@ -172,7 +179,7 @@ public class CJsonmap {
             }
             else
             {
-                if ( ss == 0 && c == '\"') { 
+                if ( ss == 0 && c == '\"' && !is_escaped(word, i)) { 
 			        if (s_num > 0) {
 				        s_num--;
 			        }
@@ -284,6 +291,16 @@ public class CJsonmap {
                             komoji = komoji.Replace("\\/", "/");
                             komoji = komoji.Replace("\\n", "\n");
                             komoji = komoji.Replace("\\t", "\t");
+                            komoji = komoji.Replace("\\\"", "\"");
+                            while (true)
+                            {
+                                int num = komoji.IndexOf("\\u");
+                                if (num == -1) { break; }
+                                string aa1 = komoji.Substring(0, num);
+                                string num_code = komoji.Substring(num + 2, 4);
+                                string aa2 = komoji.Substring(num + 6);
+                                komoji = aa1 + (char)(int.Parse(num_code, System.Globalization.NumberStyles.HexNumber)) + aa2;
+                            }
                             komoji = komoji.Replace("\\\\", "\\");
 
                             t_arry.Add(komoji);
@@ -324,11 +341,11 @@ public class CJsonmap {
                                 }
                             }
                         }
-                        else if (first_str.IndexOf((".")) >= 0)
+                        else if (Array.Exists(t_word_array, w => w.IndexOf(".") >= 0 || w.IndexOf("e") >= 0 || w.IndexOf("E") >= 0))
                         {
                             for (int n = 0; n < t_word_array.Length; n++)
                             {
-                                t_arry.Add(float.Parse(t_word_array[n]));
+                                t_arry.Add(float.Parse(t_word_array[n], System.Globalization.CultureInfo.InvariantCulture));
                             }
 
                         }
@@ -359,6 +376,7 @@ public class CJsonmap {
                 key_data[1] = key_data[1].Replace("\\f", string.Empty);
                 key_data[1] = key_data[1].Replace("\\r", string.Empty);
                 key_data[1] = key_data[1].Replace("\\t", ("\t"));
+                key_data[1] = key_data[1].Replace("\\n", "\n");
 
                 while (true)
                 {
@@ -402,7 +420,7 @@ public class CJsonmap {
                 }
                 else if (first_str.IndexOf((".")) >= 0)
                 {
-                    ht.Add(key_data[0], float.Parse(key_data[1]));
+                    ht.Add(key_data[0], float.Parse(key_data[1], System.Globalization.CultureInfo.InvariantCulture));
                 }
                 else
                 {
@@ -574,7 +592,7 @@ public class CJsonmap {
 
                 if (sss == 0)
                 {
-                    if (c == '\"')
+                    if (c == '\"' && !is_escaped(str, i))
                     {
                         if (ss > 0)
                         {
