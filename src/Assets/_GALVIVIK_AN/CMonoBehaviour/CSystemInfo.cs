@@ -34,7 +34,7 @@ public class CSystemInfo
 
   public static void OnMaxMamory( string _memorySize )
   {
-    int test_memory = int.Parse(_memorySize);
+    long test_memory = long.Parse(_memorySize);
     if( test_memory/1048576 < 700) {
        m_bLowMemory = true;
     }
