@@ -271,7 +271,7 @@ public class CScriptParser : MonoBehaviour
 			if (this.m_Directory.isLocal)
 			{
 				string str = this.m_Directory.GetScenarioScriptPath() + _path + ".txt";
-				str.Replace("Application.dataPath", Application.dataPath);
+				str = str.Replace("Application.dataPath", Application.dataPath);
 				FileInfo fileInfo = new FileInfo(str);
 				try
 				{
@@ -289,7 +289,7 @@ public class CScriptParser : MonoBehaviour
 			else
 			{
 				string str2 = this.m_Directory.GetScenarioScriptPath() + _path + ".txt";
-				str2.Replace("Application.dataPath", Application.dataPath);
+				str2 = str2.Replace("Application.dataPath", Application.dataPath);
 				text = CScriptResource.LoadString(str2, true);
 				Debug.Log(str2);
 			}
@@ -2623,7 +2623,7 @@ public class CScriptParser : MonoBehaviour
 			{
 				this.JumpCommand(sCommandCHECK_NUM_NUM.eventLabel);
 			}
-			return CScriptParserStruct.eState.CHECK_NUM_Wait;
+			return CScriptParserStruct.eState.None;
 		}
 		return CScriptParserStruct.eState.None;
 	}
