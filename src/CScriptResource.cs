@@ -12,6 +12,10 @@ public class CScriptResource : MonoBehaviour {
 	// ファイル読込
 	public static byte[] LoadBin( string _path, bool _error_disp ) {
 		if( m_Directory==null || m_Directory.isLocal ){
+			if( !System.IO.File.Exists( _path ) ){
+				if( _error_disp ) Debug.LogError( "file not found : "+_path );
+				return( null );
+			}
 			System.IO.FileStream fs = new System.IO.FileStream(_path, System.IO.FileMode.Open);
 			System.IO.BinaryReader r = new System.IO.BinaryReader(fs);
 			byte[] b = r.ReadBytes((int)r.BaseStream.Length);
