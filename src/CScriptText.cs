@@ -146,11 +146,11 @@ public class CScriptText {
 		string num="0";
 
 		int eqindex = name.IndexOf("=");		// xml2に記述されている<img id=71>と<img id = 71>の両方を考慮して検索する
-		int spaceindex = name.IndexOf(" ");
 		if( eqindex >= 0 ){
-			num = name.Substring(eqindex+1);
-			name = name.Substring(0,eqindex);
+			num = name.Substring(eqindex+1).Trim();
+			name = name.Substring(0,eqindex).Trim();
 		}
+		int spaceindex = name.IndexOf(" ");
 		if( spaceindex >= 0 ){
 			num = name.Substring(spaceindex+1);
 			name = name.Substring(0,spaceindex);
@@ -297,7 +297,7 @@ public class CScriptText {
 				}
 			}
 		}
-		for( int i = 128 ; i < idx ; i-- ){
+		for( int i = m_WaitSize - 1 ; i > idx ; i-- ){
 			m_WaitList[i] = m_WaitList[i-1] + COption.GetMesSpdBase();
 		}
 	}
