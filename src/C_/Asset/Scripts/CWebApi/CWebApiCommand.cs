@@ -537,6 +537,10 @@ public class CWebApiCommand: UnityEngine.MonoBehaviour, CWebApiUserDataDelegate
 		            for (var i = 0; i < v_strArray.Length; i++)
 		            {
 		                var v_keyCheck = v_strArray[i].Split('=');
+		                if (v_keyCheck.Length < 2)
+		                {
+		                    continue;
+		                }
 		                var v_valueCheck = v_keyCheck[1];
 		                if (v_keyCheck[0] == m_url_param_type)
 		                {
