@@ -101,7 +101,9 @@ public class StoryJobsTests
 		// love 1: not equal to two (2), equal to 1
 		Assert.True(run.Has("[label] Text \"家で映画を観ることにした。"), run.ToString());
 		Assert.False(run.Has("[label] Text \"駅前"), run.ToString());
-		int pass = run.Index("[api] POST methods/set_scenario_pass");
+		// the choice is recorded as a pick; the pass after the branch asks the server
+		int pick = run.Index("[api] POST methods/set_scenario_pass"), pass = run.Lines.FindLastIndex(l => l.Contains("[api] POST methods/set_scenario_pass"));
+		Assert.True(pick > run.Index("[press] 1") && run.Index("[label] Text \"家で映画") > pick, run.ToString());
 		Assert.True(pass > run.Index("[label] Text \"家で映画") && run.Index("[label] Text \"ケ") > pass, run.ToString());
 	}
 

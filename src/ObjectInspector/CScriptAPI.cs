@@ -162,6 +162,8 @@ public class CScriptAPI : MonoBehaviour ,CWebApiUserDataDelegate{
     api.hash.Add("pass_type", "PICK");
     api.hash.Add("values", _values);
     api.type = CWebApiUrl.eTYPE.SET_SCENARIO_PASS;
+    m_PassCount++;
+    CWebApiUserData.Instance.ApiCall(this, api.type, api.hash);
     }
   
   public void Complete(int	error_code,CWebApi.CSendData	s,bool	download_flag) {
@@ -217,7 +219,7 @@ public class CScriptAPI : MonoBehaviour ,CWebApiUserDataDelegate{
         break;
       }
       
-      if( m_api_call_on == true ){
+      if( m_api_call_on == true && s.m_type != CWebApiUrl.eTYPE.SET_SCENARIO_PASS ){
       	m_ApiList.RemoveAt(0);
         if( m_ApiList.Count == 0 ){
         	m_api_call_on = false;
