@@ -124,7 +124,7 @@ public class CSaveLoadManager : MonoBehaviour {
             return null;
         }
         if (hash.ContainsKey(_key)) {
-            return (string)hash[_key];
+            return hash[_key] as string;
         }
 
         Debug.Log(" AL_SaveLoadManager load_string( string key ) null ");
