@@ -184,6 +184,10 @@ public class CSceneRule : CSceneBase, CWebApiUserDataDelegate
 
 			case CWebApiUrl.eTYPE.INIT_GAME:		// ゲームデータの初期化
 				m_UpdateState = eSCENERULU_UPDATE_STATE.URL_COMMAND_ACTION;
+				CWaitAnime.waitEnd();
+
+				// Webviewロック解除
+				CWebView.Instance.IsCommandLock = false;
 				break;
 			}
 		}
