@@ -79,6 +79,7 @@ public class CDownloadManager : MonoBehaviour
 		string[] ListPathAll = CFileManager.GetFiles(CFileManager.GetPath("resource_list", false));
 		Dictionary<string, CDownloadListObject.sListStruct> rdic = new Dictionary<string, CDownloadListObject.sListStruct>();
 		bool is_reply = false;
+		m_tmp_all_size = 0;
 		if (ListPathAll != null) {
 			int cc = 0;
 			Log(ListPathAll.Length);
@@ -125,7 +126,7 @@ public class CDownloadManager : MonoBehaviour
 					}
 				}
 				
-				m_tmp_all_size = CDownloadList.ResourceTempDataAllSize();
+				m_tmp_all_size += CDownloadList.ResourceTempDataAllSize();
 
 				CDownloadList.ResourceTempDataClear();
 
