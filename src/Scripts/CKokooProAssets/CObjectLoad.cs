@@ -72,7 +72,7 @@ public class CObjectLoad
 	static public Hashtable CharacterRoom(string _game_key, string _character_key, string _room_background_key, string _room_live2d_key)
 	{
 		string _path = string.Empty;
-		_path = GetPath("ccharacter.room", _game_key +"/"+ _character_key +"/"+ _room_background_key +"/"+ _room_live2d_key);
+		_path = GetPath("character.room", _game_key +"/"+ _character_key +"/"+ _room_background_key +"/"+ _room_live2d_key);
 		return LoadJson(_path, true);
 	}
 	
