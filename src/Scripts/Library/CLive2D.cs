@@ -780,6 +780,9 @@ public class CLive2D : MonoBehaviour {
 
 		if(header_table != null)
 		{
+			m_physics = null;
+			m_pose = null;
+
 			// Physicsファイルロード
 			LoadPhysicsJson(_filename);
 
@@ -816,6 +819,7 @@ public class CLive2D : MonoBehaviour {
 		if(hashtable != null)
 		{
 			ArrayList texturelist = (ArrayList)hashtable["tex"];
+			Array.Clear(m_texture_name, 0, m_texture_name.Length);
 			for(int i = 0; i < texturelist.Count && i < m_texture_name.Length; i++)
 			{
 				m_texture_name[i] = (string)texturelist[i];
