@@ -245,11 +245,11 @@ public class CLive2DManager : MonoBehaviour {
 	//暫定的に破壊不可オブジェクト以外を削除する
 	public void DeleteAllLive2D()
 	{
-		for(int i = 0; i < m_live2d_namelist.Count; i++)
+		foreach(string key in new ArrayList(m_live2d_namelist.Keys))
 		{
-			if(m_live2d_namelist[i] != null)
+			if(m_live2d_namelist[key] != null)
 			{
-				DeleteLive2D((string)m_live2d_namelist[i]);
+				DeleteLive2D(key);
 			}
 		}
 	}
@@ -257,11 +257,11 @@ public class CLive2DManager : MonoBehaviour {
 
 	public void DeleteAllLive2DObject()
 	{
-		for(int i = 0; i < m_live2d_namelist.Count; i++)
+		foreach(string key in new ArrayList(m_live2d_namelist.Keys))
 		{
-			if(m_live2d_namelist[i] != null)
+			if(m_live2d_namelist[key] != null)
 			{
-				_DeleteLive2D((string)m_live2d_namelist[i]);
+				_DeleteLive2D(key);
 			}
 		}
 	}
