@@ -169,6 +169,8 @@ public class CSoundSlotObject {
 	public void  Play( bool _loopflg = false ) {
 		m_AudioSource.volume = m_MainVol;
 		m_AudioSource.loop = _loopflg;
+		m_LoopMax			= 0;
+		m_LoopCount			= 0;
 		m_AudioSource.Play();
 		
 		m_LoopPlayCountFlg	= false;
@@ -191,6 +193,7 @@ public class CSoundSlotObject {
 		//2回以上の場合は指定回数だけループを行う
 		if( 1 < _loopcount ) {
 			m_LoopMax				= _loopcount;
+			m_LoopCount				= 0;
 			m_LoopPlayCountFlg		= false;
 			m_HalfPlayTime			= m_AudioSource.clip.length / 2;
 			m_AudioSource.loop		= true;
@@ -274,6 +277,8 @@ public class CSoundSlotObject {
 	public void Stop() {
 		m_AudioSource.Stop();
 		//ループ判定周りの情報リセット
+		m_LoopMax			= 0;
+		m_LoopCount			= 0;
 		m_LoopPlayCountFlg	= false;
 		m_FadeFlg			= false;
 		m_PauseFlg			= false;
