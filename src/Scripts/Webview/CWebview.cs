@@ -123,8 +123,9 @@ public class CWebView
 						Debug.Log(string.Format("CallFromJS[{0}]", msg));
 						msg = msg.Replace("%20", string.Empty );
 						msg = msg.Replace(":", string.Empty );
+						error = msg.IndexOf("Error!");
 						
-						msg = msg.Substring( error + 6 , 5 );
+						msg = msg.Substring( error + 6 , System.Math.Min( 5, msg.Length - error - 6 ) );
 						int code = 0;
 						int.TryParse( msg, out code );
 						
