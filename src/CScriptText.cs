@@ -218,7 +218,7 @@ public class CScriptText {
 			break;
 		case "wait":
 			Debug.Log("wait");
-			m_WaitStart +=  ( float.Parse(num)/1000.0f ) * COption.GetMesSpdConv(); 
+			m_WaitStart +=  ( float.Parse(num, System.Globalization.CultureInfo.InvariantCulture)/1000.0f ) * COption.GetMesSpdConv(); 
 			_text = _text.Substring(end+1);
 			break;
 		case "b":

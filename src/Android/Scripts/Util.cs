@@ -103,9 +103,9 @@ public class CLive2DManager_ADV : CLive2DManager
         if ((temp = HashTableCheck(_hash, "mouth")) != null) { mouth = temp; }
         if ((temp = HashTableCheck(_hash, "neutral")) != null) { neutral = temp; }
         if ((temp = HashTableCheck(_hash, "time")) != null) { time = int.Parse(temp); }
-        if ((temp = HashTableCheck(_hash, "alpha")) != null) { alpha = float.Parse(temp); }
-        if ((temp = HashTableCheck(_hash, "endAlpha")) != null) { endAlpha = float.Parse(temp); }
-        if ((temp = HashTableCheck(_hash, "scale")) != null) { scale = float.Parse(temp); }
+        if ((temp = HashTableCheck(_hash, "alpha")) != null) { alpha = float.Parse(temp, System.Globalization.CultureInfo.InvariantCulture); }
+        if ((temp = HashTableCheck(_hash, "endAlpha")) != null) { endAlpha = float.Parse(temp, System.Globalization.CultureInfo.InvariantCulture); }
+        if ((temp = HashTableCheck(_hash, "scale")) != null) { scale = float.Parse(temp, System.Globalization.CultureInfo.InvariantCulture); }
         if ((temp = HashTableCheck(_hash, "posY")) != null) { posY = int.Parse(temp); }
 
         SetName(name);

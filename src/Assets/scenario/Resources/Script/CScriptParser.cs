@@ -481,11 +481,11 @@ public class CScriptParser : MonoBehaviour
 	}
 	private float GetFloat(string _text)
 	{
-		return float.Parse(_text);
+		return float.Parse(_text, System.Globalization.CultureInfo.InvariantCulture);
 	}
 	private float GetFloatOne(string _text)
 	{
-		float num = float.Parse(_text);
+		float num = float.Parse(_text, System.Globalization.CultureInfo.InvariantCulture);
 		if (num < 0f)
 		{
 			num = 0f;
