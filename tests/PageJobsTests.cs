@@ -1,4 +1,4 @@
-// The web-page jobs (issue 10): My Page, the page commands, mail, gifts and items, the character and other pages, the
+// The web-page jobs: My Page, the page commands, mail, gifts and items, the character and other pages, the
 // common menu and the error paths, each run from a first start: the Rule page registers the phone, the tutorial page
 // picks the starting avatar, then the page goes to My Page.
 using System;
@@ -364,7 +364,7 @@ wait 5
 		}
 	}
 
-	// Scenes with no class of their own (issue 18) open their page from their trigger; the back key or the header goes back.
+	// Scenes with no class of their own open their page from their trigger; the back key or the header goes back.
 	[Fact]
 	public void ScenesWithoutTheirOwnClassOpenTheirPagesAndGoBack()
 	{

@@ -1,4 +1,4 @@
-// Issue 13's jobs as the host runs them against the server stand-in: the boyfriend select, his room, My Room's closet,
+// The room jobs as the host runs them against the server stand-in: the boyfriend select, his room, My Room's closet,
 // the album, the reward animation, and the prototype Closet scene (which nothing loads: started directly).
 using System;
 using System.Collections;

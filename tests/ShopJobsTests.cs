@@ -1,4 +1,4 @@
-// Shops and purchases (issue 11), run as the host runs them: a new player registers on the terms page, whose command
+// Shops and purchases, run as the host runs them: a new player registers on the terms page, whose command
 // opens a shop; the shop page's commands buy. The billing stand-in answers unpaid unless the test itself pays.
 using System.Linq;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Playing a story (issue 12): a new player goes from the Title through the prologue to chr_sora's story page and plays
+// Playing a story: a new player goes from the Title through the prologue to chr_sora's story page and plays
 // scn_sora_01 (stubs/GameServer/data/resources/scenario.daisy.scn_sora_01) as the host runs it.
 public class StoryJobsTests
 {
