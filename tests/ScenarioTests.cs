@@ -99,4 +99,19 @@ public class ScenarioTests
 		Assert.True(run.Has("[popup] storylord / 前回の続きから再開しますか？"), run.ToString());
 		Assert.True(run.Index("[label] Text \"ふたつめ") > run.Index("[scene] Adventure"), run.ToString());
 	}
+
+	[Fact]
+	public void GoToAnotherFilePlaysItFromItsFirstLine()
+	{
+		// the resumed story goes on in another file, which plays from its first line in the one update loop
+		Setup();
+		CFileManager.Save("scenario/daisy/sc01/script.txt", "*:GO_TO(filename=daisy/sc01/next)\n*:END\n");
+		CFileManager.Save("scenario/daisy/sc01/next.txt", Script);
+		CAdventureSaveLoadManager.stSaveDataFormat data = Story(0);
+		CAdventureSaveLoadManager.save(ref data, null);
+
+		HostRun run = HostRun.Start("until ResumeConfirm\nwait 5\npopup 0\nuntil Adventure\nwait 40\ntap\nwait 5\ntap\nwait 40", false);
+		Assert.True(run.Index("[label] Name \"マキ\"") > run.Index("scenario/daisy/sc01/next.txt"), run.ToString());
+		Assert.True(run.Has("[label] Text \"ふたつめ"), run.ToString());
+	}
 }

@@ -247,11 +247,13 @@ public class CScriptParser : MonoBehaviour
 		CCharaFace.CountInit();
 		this.m_target_key = _target_key;
 		this.m_scenario_key = _scenario_key;
+		// a GO_TO from the running ScriptUpdate: only the text changes, and that loop goes on at its first line
+		bool running = this.m_Text != null;
 		if (this.enableStopButton())
 		{
 			Transform transform = this._menuRoot.transform.Find("Button/Shift");
 			Vector3 localPosition = transform.localPosition;
-			localPosition = new Vector3(localPosition.x, localPosition.y - (float)this._menuScrollSizeOne, localPosition.z);
+			localPosition = new Vector3(localPosition.x, localPosition.y - (running ? 0f : (float)this._menuScrollSizeOne), localPosition.z);
 			transform.localPosition = localPosition;
 		}
 		else
@@ -338,8 +340,8 @@ public class CScriptParser : MonoBehaviour
 		this.m_mesupdate = null;
 		this.m_ScriptUpdate = true;
 
-		this.m_TextIndex = 0;
-		bool flag = this.DataLoad(null);
+		this.m_TextIndex = running ? -1 : 0;
+		bool flag = running || this.DataLoad(null);
 		if (!flag && !this.DataLoad(this.m_save.character_key))
 		{
 			Debug.Log("Load Error");
@@ -362,7 +364,10 @@ public class CScriptParser : MonoBehaviour
 				}
 			}
 		}
-		base.StartCoroutine("ScriptUpdate");
+		if (!running)
+		{
+			base.StartCoroutine("ScriptUpdate");
+		}
 	}
 
 	public void UnloadScript()
